@@ -471,3 +471,18 @@ public class BoxControl : MonoBehaviour, ICheckMove, OrganClampInterface, OrganC
 	}
 	#endregion
 }
+
+public enum BoxState
+{
+	control,
+	cantcontrol,
+	locking,
+	throwing,
+	winding
+}
+
+public interface ICheckMove
+{
+	bool CheckCanMove(Vector3 dir, int parentid);
+	void Move(Vector3 dir, float speed);
+}

@@ -346,3 +346,13 @@ public class GameManager : MonoBehaviour
     
 
 }
+
+public enum GameState
+{
+    begin,
+    running,
+    stop,
+    end,
+    crossendpoint,
+    anim
+}

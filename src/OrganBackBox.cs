@@ -280,3 +280,8 @@ public class OrganBackBox : BaseOrginItem,SwitchInterface
         collider.enabled = !isopen;
     }
 }
+
+public interface OrganBackBoxInterface
+{
+    void BackBoxPressure(GameObject backboxobj, GameObject pressureobj);
+}

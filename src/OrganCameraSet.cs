@@ -283,3 +283,15 @@ public class OrganCameraSet : BaseOrginItem
     }
     //--
 }
+
+public enum _CameraSetType
+{
+    size,
+    updown,
+    xoffset,
+    sizeandupdown,
+    sizeandxoffset,
+    size_xoffset_updown,
+    follow,
+    all
+}

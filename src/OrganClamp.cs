@@ -910,3 +910,18 @@ public class OrganClamp : BaseOrginItem, SwitchInterface
 		cancheck = true;
 	}
 }
+
+public interface OrganClampInterface
+{
+	bool InClamp(GameObject clampobj, GameObject catchobj);
+	bool OutClamp(GameObject clampobj, GameObject catchobj);
+	void UpDateMoveDir(Vector3 dir);
+	Action event_clampout { get; set; }
+}
+
+public enum _ClampDir
+{
+	down,
+	left,
+	right
+}

@@ -244,3 +244,16 @@ public class OrganSpikes : BaseOrginItem , SwitchInterface
         lerpdir *= -1;
     }
 }
+
+public interface OrganSpikesInterface
+{
+    void SpikesHit(GameObject spikesobj);
+}
+
+public enum SpikesType
+{
+    // An unset type is the first member, so it must not be switchs_notwork: only that type
+    // counts switch presses.
+    normal,
+    switchs_notwork
+}

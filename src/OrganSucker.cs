@@ -349,3 +349,9 @@ public class OrganSucker : BaseOrginItem , SwitchInterface
         inlight3.SetActive(isopen);
     }
 }
+
+public interface OrganChuckInterface
+{
+    bool InToChuck(GameObject chuckobj, GameObject chuckingobj, Vector3 center, int dir);
+    bool OutToChuck(GameObject chuckobj, GameObject outobj, int dir);
+}

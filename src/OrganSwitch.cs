@@ -110,3 +110,9 @@ public class OrganSwitch : BaseOrginItem {
 	}
     }
 }
+
+public interface SwitchInterface
+{
+    void SwitchEnter(GameObject switchobj);
+    void SwitchExit(GameObject switchobj);
+}

@@ -62,3 +62,8 @@ public class OrganWinEnd : BaseOrginItem {
         Gizmos.DrawLine(new Vector3(leftup.x, rightdown.y, 0), rightdown);
     }
 }
+
+public interface OrganEndPointInterface
+{
+    void InToEnd(float y);
+}

@@ -304,3 +304,9 @@ public class OrganWindWall : BaseOrginItem, SwitchInterface {
 		spriteobj.SetActive (isopen);
 	}
 }
+
+public interface OrganWindWallInterface
+{
+	bool InToWindWall(GameObject windwall, GameObject inwindobj, Vector2 windvelocity);
+	bool OutToWindWall(GameObject windwall);
+}

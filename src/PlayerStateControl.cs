@@ -169,3 +169,17 @@ public class PlayerStateControl : MonoBehaviour {
 
     
 }
+
+public enum PlayerState
+{
+    idle,
+    sleep,
+    move,
+    fly,
+    dead,
+    cantcontrol,
+    clampcatch,
+    sucking,
+    inwind,
+    anim
+}
