@@ -155,6 +155,7 @@ namespace UnityEngine
             if (build == null) throw new ArgumentException("Scene '" + name + "' couldn't be loaded: it is not registered");
             foreach (GameObject go in objects.Where(g => g.transform.parent == null && !g.keep).ToList()) DestroyNow(go);
             Application.loadedLevelName = name;
+            if (!sceneOrder.Contains(name)) sceneOrder.Add(name); // every loaded scene has a build index
             Application.loadedLevel = sceneOrder.IndexOf(name);
             building = true;
             built.Clear();
