@@ -440,9 +440,6 @@ public class PlayerCreatWoolControl : MonoBehaviour
         }
         Test_GameInput.Clean();
         GameUI.CleanInput();
-        // OnDisable is called directly here, before enabled is set to false. That later disable
-        // then fires OnDisable a second time.
-        OnDisable();
         enabled = false;
     }
 

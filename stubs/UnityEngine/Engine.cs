@@ -141,6 +141,7 @@ namespace UnityEngine
             Time.time = 0; Time.frameCount = 0;
             Application.isQuit = false; Application.loadedLevel = -1; Application.loadedLevelName = "";
             Input.ResetAll();
+            Physics2D.ResetTriggers();
             AudioListener.volume = 1;
         }
 
@@ -197,6 +198,7 @@ namespace UnityEngine
             RunCoroutines(null);
             foreach (Animator a in Live<Animator>().ToList()) a.FireEvents();
             RunCoroutines(typeof(WaitForFixedUpdate));
+            Physics2D.UpdateTriggers();
             Send("LateUpdate");
             Renderer.UpdateVisibility();
             RunCoroutines(typeof(WaitForEndOfFrame));

@@ -1,7 +1,9 @@
 // Stand-in for the Unity engine (not on this machine): 2D colliders, bodies and the area and ray
 // queries, on the axis-aligned boxes of the colliders.
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -68,6 +70,36 @@ namespace UnityEngine
     public static class Physics2D
     {
         public static Vector2 gravity = new Vector2(0, -9.81f);
+        static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
+
+        /// <summary>Trigger messages: a pair of colliders, one a trigger, whose bounds overlap: Enter, Stay, then Exit.</summary>
+        internal static void UpdateTriggers()
+        {
+            Collider2D[] all = Live(~0);
+            var now = new HashSet<(Collider2D, Collider2D)>();
+            foreach (Collider2D a in all.Where(c => c.isTrigger))
+                foreach (Collider2D b in all)
+                {
+                    if (a.gameObject == b.gameObject || (b.isTrigger && now.Contains((b, a)))) continue;
+                    Bounds p = a.bounds, q = b.bounds;
+                    if (p.min.x < q.max.x && q.min.x < p.max.x && p.min.y < q.max.y && q.min.y < p.max.y) now.Add((a, b));
+                }
+            foreach (var pair in now) Send(pair, touching.Contains(pair) ? "OnTriggerStay2D" : "OnTriggerEnter2D");
+            foreach (var pair in touching.Where(p => !now.Contains(p)).ToList()) Send(pair, "OnTriggerExit2D");
+            touching = now;
+        }
+        internal static void ResetTriggers() { touching.Clear(); }
+        static void Send((Collider2D a, Collider2D b) pair, string message)
+        {
+            foreach (var (to, other) in new[] { (pair.a, pair.b), (pair.b, pair.a) })
+                foreach (MonoBehaviour mb in to.gameObject.GetComponents<MonoBehaviour>())
+                {
+                    MethodInfo m = Engine.FindMethod(mb.GetType(), message);
+                    if (m == null || mb.destroyed || other.destroyed || !mb.awoken) continue;
+                    try { m.Invoke(mb, m.GetParameters().Length == 0 ? null : new object[] { other }); }
+                    catch (TargetInvocationException e) { Debug.LogError(e.InnerException); }
+                }
+        }
 
         static Collider2D[] Live(int mask)
         {
