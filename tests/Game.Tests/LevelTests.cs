@@ -11,7 +11,7 @@ public class LevelTests : Fresh
     static GameUI UI { get { return Object.FindObjectOfType<GameUI>(); } }
     static bool Shown(string name) { GameObject go = GameObject.Find(name); return go != null && go.activeInHierarchy; }
 
-    static void Load(string level = "level00-1") { Engine.LoadScene(level); Engine.Step(130); }
+    static void Load(string level = "level04-1") { Engine.LoadScene(level); Engine.Step(130); }
     static void Press(string button) { Host.Buttons[button].down(); Engine.Step(); }
     static void Release(string button) { Host.Buttons[button].up(); Engine.Step(); }
     static void Hold(string button, int frames) { Host.Buttons[button].down(); Engine.Step(frames); Host.Buttons[button].up(); Engine.Step(); }
@@ -31,7 +31,7 @@ public class LevelTests : Fresh
     [Fact]
     public void BeginPlaysThenRunsAndTheCameraZoomsInOnThePlayer()
     {
-        Engine.LoadScene("level00-1");
+        Engine.LoadScene("level04-1");
         Engine.Step();
         Assert.Equal(GameState.begin, GameManager.gamestate);
         Engine.Step();
@@ -73,9 +73,9 @@ public class LevelTests : Fresh
         Load();
         Hold("right", 280);
         Assert.Equal(GameState.crossendpoint, GameManager.gamestate);
-        Assert.Equal(2, GameDataManager.Init().GetLvStar("0-0"));
+        Assert.Equal(2, GameDataManager.Init().GetLvStar("4-0"));
         Assert.Equal(2, GameDataManager.Init().GetPlayerAllStar());
-        Assert.Equal(1, GameDataManager.Init().GetCurrentLv(0));
+        Assert.Equal(1, GameDataManager.Init().GetCurrentLv(4));
         Engine.Step(200);
         Assert.Null(Player);
         Assert.Equal(GameState.anim, GameManager.gamestate);
