@@ -20,7 +20,7 @@ public static partial class Host
                 Hint(9, 3, false);
                 FirstHelp(manager);
                 break;
-            case "level00-2": Door(7, 2, 1, true, false, Switch(4)); break;
+            case "level00-2": Door(7, 2, 1, true, false, Switch(6)); break;
             case "level00-3": Door(8, 2, 2, false, false, Switch(3), Switch(5)); break;
             case "level00-4": Spikes(2, 0); Spikes(3, 0); Spikes(4, 0); break;
             case "level00-5":
@@ -34,7 +34,7 @@ public static partial class Host
             case "level01-4": BackBox(7, 0, true, 1, true, false, Switch(4)); break;
             case "level01-5": Clamp(6, 1, 3, 10, 1, true); break;
             case "level02-1": Box("Box", 5, 0); BoxWall(6, 0, true, false, false); break;
-            case "level02-2": LinkSwitch(4, 6, Door(9, 2, 1, true, false)); break;
+            case "level02-2": LinkSwitch(5, 8, Door(10, 2, 1, true, false)); break;
             case "level02-3": CameraSet(8, 0, 10, 4, 3); break;
             case "level02-4": Door(7, 2, 1, true, true, Switch(4)); break;
             case "level02-5": Box("Box", -1, 1); break;
@@ -42,7 +42,7 @@ public static partial class Host
             case "level03-2": Add<HotWave>(Camera.main.gameObject).curShader = new Shader(); ScrollingBack(); break;
             case "level03-3": Laser(7, 4, 180, 10, true, 1, true, false); Box("Box", 7, 0); break;
             case "level03-4": Clamp(6, 1, 3, 10, 1, false, Switch(4)); Box("Box", 6, 0); break;
-            case "level03-5": WindWall(7, 2.5f, new Vector2(3, 5), new Vector2(1, 5), false, 1, true, false, Switch(4)); break;
+            case "level03-5": Door(7, 2, 1, true, false, Switch(4)); break;
         }
     }
 

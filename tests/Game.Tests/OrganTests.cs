@@ -1,0 +1,320 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Each organ in its room (example/Organs.cs), played with the touch buttons as a player would.</summary>
+public class OrganTests : Fresh
+{
+    static GameObject Player { get { return GameObject.Find("Player"); } }
+    static PlayerState State { get { return Player.GetComponent<PlayerStateControl>().playerstate; } }
+    static Vector3 At { get { return Player.transform.position; } }
+    static PlayerData Data { get { return Player.GetComponent<PlayerData>(); } }
+    static T Organ<T>() where T : Component { return Object.FindObjectOfType<T>(); }
+    static bool Shown(string name) { GameObject go = GameObject.Find(name); return go != null && go.activeInHierarchy; }
+
+    static void Load(string level) { Engine.LoadScene(level); Engine.Step(130); }
+    static void Press(string button) { Host.Buttons[button].down(); Engine.Step(); }
+    static void Release(string button) { Host.Buttons[button].up(); Engine.Step(); }
+    static void Click(string button) { Press(button); Release(button); }
+    static void Walk(string button, int frames) { Host.Buttons[button].down(); Engine.Step(frames); Host.Buttons[button].up(); Engine.Step(); }
+
+    /// <summary>Holds A, spins one segment a direction, lets go of A.</summary>
+    static void Spin(params string[] dirs)
+    {
+        Press("A");
+        Engine.Step(2);
+        foreach (string d in dirs) { Click(d); Engine.Step(10); }
+        Release("A");
+        Engine.Step(2);
+    }
+
+    [Fact]
+    public void TheFirstLevelPopupPausesTheGameAndClosingItResumes()
+    {
+        Load("level00-1");
+        Assert.Equal(GameState.stop, GameManager.gamestate);
+        Walk("right", 30);
+        Assert.Equal(0, At.x);
+        Click("helpx");
+        Engine.Step(12);
+        Assert.Equal(GameState.running, GameManager.gamestate);
+        Assert.Null(GameObject.Find("one_1_HelpTips"));
+        Walk("right", 30);
+        Assert.True(At.x > 1);
+    }
+
+    [Fact]
+    public void ACoinIsTakenAndSavedAtOnce()
+    {
+        Load("level00-1");
+        Click("helpx");
+        Walk("right", 60 + 12);
+        Assert.Equal(1, GameDataManager.Init().GetPlayerCoin());
+        PlayerPrefs.path = prefs;
+        Assert.Equal(1, GameDataManager.Init().GetPlayerCoin());
+        Engine.Step(61);
+        Assert.False(Shown("OrganCoin"));
+    }
+
+    [Fact]
+    public void ThreeGoldWoolsCountInTheUIShowTheHintAndWinThreeStars()
+    {
+        Load("level00-1");
+        Click("helpx");
+        var ui = Organ<GameUI>();
+        Walk("right", 190);
+        Engine.Step(60);
+        Assert.Equal(11, GameManager.Current_GoldWool);
+        Assert.Same(ui.numsprite[2], ui.goldwoolimage.sprite);
+        Walk("right", 150);
+        Assert.Equal(111, GameManager.Current_GoldWool);
+        Assert.Same(ui.numsprite[3], ui.goldwoolimage.sprite);
+        Assert.InRange(GameObject.Find("HelpTrigger").transform.localScale.x, 0.2f, 0.25f);
+        Assert.Equal(GameState.crossendpoint, GameManager.gamestate);
+        Assert.Equal(3, GameDataManager.Init().GetLvStar("0-0"));
+    }
+
+    [Fact]
+    public void ASwitchOpensTheDoorWhileHeldAndTheClosingDoorKillsThePlayerUnderIt()
+    {
+        Load("level00-2");
+        var door = Organ<OrganDoor>();
+        Transform leaf = door.transform.Find("Door");
+        Walk("right", 60 + 60);
+        Engine.Step(30);
+        Assert.True(door.IsOpen);
+        Assert.Equal(3.5f, leaf.position.y, 2);
+        Walk("right", 40);
+        Engine.Step(20);
+        Assert.False(door.IsOpen);
+        Assert.Equal(PlayerState.dead, State);
+        Assert.Equal(GameState.end, GameManager.gamestate);
+    }
+
+    [Fact]
+    public void ADoorClosingOnWoolClearsItAndReopensWhenTheSwitchIsPressedAgain()
+    {
+        Load("level03-5");
+        var door = Organ<OrganDoor>();
+        Walk("right", 110);
+        Assert.True(door.IsOpen);
+        Spin("right", "right", "right");
+        Assert.False(door.IsOpen);
+        Assert.Empty(Data.wools);
+        Assert.NotEqual(PlayerState.dead, State);
+        Walk("left", 30);
+        Assert.True(door.IsOpen);
+    }
+
+    [Fact]
+    public void AOneTimeSwitchLeavesTheDoorOpenForGood()
+    {
+        Load("level02-4");
+        Walk("right", 280);
+        Assert.True(Organ<OrganDoor>().IsOpen);
+        Assert.Equal(GameState.crossendpoint, GameManager.gamestate);
+    }
+
+    [Fact]
+    public void WoolOnBothLinkedPadsOpensTheirDoor()
+    {
+        Load("level02-2");
+        var door = Organ<OrganDoor>();
+        Walk("right", 90);
+        Press("A");
+        Click("right");
+        Engine.Step(30);
+        Assert.False(door.IsOpen);
+        foreach (int i in new[] { 1, 2, 3 }) { Click("right"); Engine.Step(10); }
+        Engine.Step(30);
+        Assert.True(door.IsOpen);
+    }
+
+    [Fact]
+    public void TheLaserBeamStopsAtTheFloorKillsThePlayerAndItsSwitchTurnsItOff()
+    {
+        Load("level01-1");
+        Transform end = Organ<OrganLaser>().transform.Find("Laser_LightEndPoint");
+        Transform beam = Organ<OrganLaser>().transform.Find("Laser_Light_Beam");
+        Assert.Equal(-0.5f, end.position.y, 2);
+        Walk("right", 110);
+        Assert.False(beam.gameObject.activeSelf);
+        Walk("right", 40);
+        Assert.True(beam.gameObject.activeSelf);
+        Assert.Equal(PlayerState.dead, State);
+    }
+
+    [Fact]
+    public void TheLaserBeamStopsOnABox()
+    {
+        Load("level03-3");
+        Assert.Equal(0.5f, Organ<OrganLaser>().transform.Find("Laser_LightEndPoint").position.y, 2);
+    }
+
+    [Fact]
+    public void SpikesKillThePlayerOnTheirTop()
+    {
+        Load("level00-4");
+        Walk("right", 40);
+        Assert.Equal(PlayerState.dead, State);
+        Assert.Equal(1, At.y);
+    }
+
+    [Fact]
+    public void TheSuckerHoldsThePlayerAndLetsGoWhenWoolSwitchesItOff()
+    {
+        Load("level01-2");
+        Walk("right", 150);
+        Engine.Step(20);
+        Assert.Equal(PlayerState.sucking, State);
+        Assert.Equal(7, At.x, 2);
+        Walk("left", 20);
+        Assert.Equal(7, At.x, 2);
+        Spin("right");
+        Assert.False(Organ<OrganSucker>().IsOpen);
+        Assert.Equal(PlayerState.idle, State);
+    }
+
+    [Fact]
+    public void TheWindLiftsThePlayerByItsWoolAndLeavingItEndsIt()
+    {
+        Load("level01-3");
+        Walk("right", 80);
+        Spin("up");
+        Walk("right", 60);
+        Assert.Equal(PlayerState.inwind, State);
+        Assert.True(At.y > 1);
+        Walk("right", 60);
+        Engine.Step(120);
+        Assert.Equal(PlayerState.idle, State);
+        Assert.Equal(0, At.y);
+        Assert.True(At.x > 8.5f);
+    }
+
+    [Fact]
+    public void TheCrusherClosingOnThePlayerKillsIt()
+    {
+        Load("level01-4");
+        Walk("right", 150);
+        Assert.True(Organ<OrganBackBox>().IsOpen);
+        Spin("left", "left", "left");
+        Assert.False(Organ<OrganBackBox>().IsOpen);
+        Assert.Equal(PlayerState.dead, State);
+    }
+
+    [Fact]
+    public void TheClampCarriesThePlayerAlongItsRailAndLetsGo()
+    {
+        Load("level01-5");
+        Walk("right", 160);
+        Engine.Step(60);
+        Assert.Equal(PlayerState.clampcatch, State);
+        Assert.Equal(6, At.x, 1);
+        Engine.Step(150);
+        Assert.Equal(2, At.y, 1);
+        Assert.True(At.x > 7);
+        Engine.Step(350);
+        Assert.Equal(PlayerState.idle, State);
+        Assert.Equal(new Vector3(10, 0, 0), At);
+    }
+
+    [Fact]
+    public void TheSwitchedClampTakesTheBoxUnderItToTheRailsEnd()
+    {
+        Load("level03-4");
+        Transform box = GameObject.Find("Box").transform;
+        Walk("right", 60 + 50);
+        Engine.Step(900);
+        Assert.Equal(new Vector3(10, 0, 0), box.position);
+    }
+
+    [Fact]
+    public void ABoxWallStopsABoxOnlyWhileWoolIsSpun()
+    {
+        Load("level02-1");
+        Transform box = GameObject.Find("Box").transform;
+        Walk("right", 90);
+        Spin("right");
+        Assert.Equal(5, box.position.x, 2);
+        Walk("right", 60);
+        Assert.True(box.position.x > 6);
+    }
+
+    [Fact]
+    public void TheDeadLineRemovesABoxAndKillsThePlayer()
+    {
+        Load("level02-5");
+        Walk("left", 120);
+        Engine.Step(60);
+        Assert.Null(GameObject.Find("Box"));
+        Assert.Equal(PlayerState.dead, State);
+    }
+
+    [Fact]
+    public void TheCameraZoneSetsTheCameraSize()
+    {
+        Load("level02-3");
+        Engine.Step(60);
+        float before = Camera.main.orthographicSize;
+        Walk("right", 150);
+        Engine.Step(120);
+        Assert.NotEqual(3, before, 1);
+        Assert.Equal(3, Camera.main.orthographicSize, 1);
+    }
+
+    [Fact]
+    public void AHelpTipIsBoughtWithCoinsShownAndKept()
+    {
+        GameDataManager.Init().SetPlayerCoin(50);
+        Load("level00-5");
+        Walk("right", 120 + 30);
+        Assert.True(Shown("HelpBtn"));
+        Click("help");
+        Assert.Equal(30, GameDataManager.Init().GetPlayerCoin());
+        Assert.Equal(1, GameDataManager.Init().GetHelpTips("0-4"));
+        Assert.True(Shown("HelpShow"));
+        Engine.Step(200);
+        Assert.False(Shown("HelpShow"));
+        Click("help");
+        Assert.True(Shown("HelpShow"));
+        Assert.Equal(30, GameDataManager.Init().GetPlayerCoin());
+    }
+
+    [Fact]
+    public void TheWoolBudgetHintGrowsInOnlyOnceTheBudgetIsOverspent()
+    {
+        Load("level00-5");
+        Transform hint = GameObject.Find("HelpTrigger").transform;
+        Spin("right", "right");
+        Engine.Step(20);
+        Assert.Equal(0, hint.localScale.x);
+        Spin();
+        Engine.Step(20);
+        Spin("left");
+        Engine.Step(20);
+        Assert.Equal(-1, GameManager.Current_LvCanBorn);
+        Assert.InRange(hint.localScale.x, 0.2f, 0.25f);
+    }
+
+    [Fact]
+    public void TheGhostComesInFadesUpAndDriftsTowardThePlayer()
+    {
+        Load("level03-1");
+        var ghost = Organ<OrganGhostSleep>();
+        Vector3 start = ghost.transform.position;
+        Engine.Step(6 * 60);
+        Assert.NotEqual(start, ghost.transform.position);
+        Assert.True(ghost.ghostsleep.color.a > 0);
+    }
+
+    [Fact]
+    public void TheBackgroundScrollsAndTheHotWaveKeepsRunning()
+    {
+        Load("level03-2");
+        var back = Organ<TiledImage>();
+        float x = back.uvRect.x;
+        Engine.Step(10);
+        Assert.Equal(x + 0.1f, back.uvRect.x, 3);
+        Assert.True(Camera.main.GetComponent<HotWave>().enabled);
+    }
+}
