@@ -317,4 +317,61 @@ public class OrganTests : Fresh
         Assert.Equal(x + 0.1f, back.uvRect.x, 3);
         Assert.True(Camera.main.GetComponent<HotWave>().enabled);
     }
+
+    // The rules the organs rest on.
+
+    [Theory]
+    [InlineData("level00-2", new[] { 1, 1, -1, -1, 1 }, new[] { true, true, true, false, true })]
+    [InlineData("level00-3", new[] { 1, 1, -1, 1, -1 }, new[] { false, true, false, true, false })]
+    [InlineData("level02-4", new[] { 1, -1, 1, -1, -1 }, new[] { true, true, true, true, true })]
+    public void SwitchesCountOrAndOneTime(string level, int[] presses, bool[] open)
+    {
+        Load(level);
+        var door = Organ<OrganDoor>();
+        GameObject pad = Organ<OrganSwitch>().gameObject;
+        for (int i = 0; i < presses.Length; i++)
+        {
+            if (presses[i] > 0) door.SwitchEnter(pad); else door.SwitchExit(pad);
+            Assert.Equal(open[i], door.IsOpen);
+        }
+    }
+
+    [Fact]
+    public void WithTooFewCoinsTheShopOpensAndAnUnpaidAnswerLeavesTheTipUnbought()
+    {
+        Load("level00-5");
+        var ui = Organ<GameUI>();
+        Walk("right", 150);
+        Click("help");
+        Engine.Step(30);
+        Assert.Equal(GameState.stop, GameManager.gamestate);
+        Assert.True(ui.shopui.blocksRaycasts);
+        Host.Buttons["buytips"].down();
+        Assert.False(ui.shopbuy_btn.interactable);
+        Engine.Step(2);
+        Assert.True(ui.shopbuy_btn.interactable);
+        Assert.Equal(0, GameDataManager.Init().GetHelpTips("0-4"));
+        Assert.False(Shown("HelpShow"));
+        Click("shopclose");
+        Engine.Step(40);
+        Assert.False(ui.shopui.blocksRaycasts);
+        Assert.Equal(GameState.running, GameManager.gamestate);
+        Assert.Equal(0, GameDataManager.Init().GetPlayerCoin());
+    }
+
+    [Fact]
+    public void APaidAnswerInTheShopBuysAndShowsTheTip()
+    {
+        AndroidJavaObject.PayAnswer = "0";
+        Load("level00-5");
+        Walk("right", 150);
+        Click("help");
+        Engine.Step(30);
+        Click("buytips");
+        Engine.Step(2);
+        Assert.Equal(1, GameDataManager.Init().GetHelpTips("0-4"));
+        Assert.True(Shown("HelpShow"));
+        Engine.Step(40);
+        Assert.Equal(GameState.running, GameManager.gamestate);
+    }
 }
