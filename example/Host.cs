@@ -9,6 +9,8 @@ public static partial class Host
 {
     /// <summary>The buttons of the loaded scene: name -> (press, release).</summary>
     public static Dictionary<string, (Action down, Action up)> Buttons = new Dictionary<string, (Action, Action)>();
+    /// <summary>The loaded scene's pointer-down handler for what the mouse presses at a screen point, or null.</summary>
+    public static Action<Vector3> Pointer;
 
     static bool ready;
 
@@ -17,18 +19,18 @@ public static partial class Host
     {
         if (ready) return;
         ready = true;
-        Engine.SceneFallback = name => name != null && name.StartsWith("level") ? () => { Buttons.Clear(); BuildLevel(name); } : null;
+        Engine.SceneFallback = name => name != null && name.StartsWith("level") ? () => { Buttons.Clear(); Pointer = null; BuildLevel(name); } : null;
         RegisterMenus();
         RegisterAssets();
     }
 
     static void Scene(string name, int index, Action build)
     {
-        Engine.RegisterScene(name, index, () => { Buttons.Clear(); build(); });
+        Engine.RegisterScene(name, index, () => { Buttons.Clear(); Pointer = null; build(); });
     }
 
     /// <summary>A button the scene wires to a method: press and release.</summary>
-    static void Button(string name, Action down, Action up = null) { Buttons[name] = (down, up ?? (() => { })); }
+    static void Button(string name, Action down, Action up = null) { Buttons[name] = (down ?? (() => { }), up ?? (() => { })); }
 
     /// <summary>A new object, under parent when one is given, at its local position.</summary>
     public static GameObject Make(string name, Transform parent = null, float x = 0, float y = 0, string tag = null, int layer = 0)
