@@ -44,7 +44,7 @@ public static partial class Host
         ui.aboutinfo = Img("aboutinfo", about.transform, false);
         ui.freelookvideo = Img("freecoin", shop.transform);
         ui.freebtn = Add<Button>(ui.freelookvideo.gameObject);
-        ui.currentplayercoin = Enumerable.Range(0, 4).Select(i => Img("coin" + i, open.transform)).ToArray();
+        ui.currentplayercoin = Enumerable.Range(0, 4).Select(i => Img("coin" + i, open.transform, true, -60 * i)).ToArray();
         ui.shopui = Add<Animator>(Make("shopbtn", open.transform));
         ui.musicui = Add<Animator>(ui.musicimage.gameObject);
         ui.moregameui = Add<Animator>(Make("moregame", open.transform));
@@ -91,8 +91,8 @@ public static partial class Host
         sling.backimage = Enumerable.Range(0, 3).Select(i => Img("back" + i, group.transform)).ToArray();
         sling.lvimage = Enumerable.Range(0, 6).Select(i => Img("lv" + i, group.transform)).ToList();
         foreach (Image card in sling.lvimage) Add<Button>(Make("bugbtn", card.transform));
-        sling.coinsimage = Enumerable.Range(0, 4).Select(i => Img("coin" + i, group.transform)).ToArray();
-        sling.bigcoinsimage = Enumerable.Range(0, 3).Select(i => Img("star" + i, group.transform)).ToArray();
+        sling.coinsimage = Enumerable.Range(0, 4).Select(i => Img("coin" + i, group.transform, true, -60 * i)).ToArray();
+        sling.bigcoinsimage = Enumerable.Range(0, 3).Select(i => Img("star" + i, group.transform, true, -60 * i)).ToArray();
         Image back = Img("back", group.transform);
         sling.buy_ui = Make("buy", canvas);
         sling.buybk = Add<Animator>(sling.buy_ui);
@@ -195,6 +195,7 @@ public static partial class Host
 
     static Sprite[] Blanks(string name, int count) { return Enumerable.Range(0, count).Select(i => Blank(name + i)).ToArray(); }
 
+    /// <summary>An image; digit rows are laid out right to left (slot 0 rightmost), as the scripts fill them.</summary>
     static Image Img(string name, Transform parent, bool enabled = true, float x = 0)
     {
         var image = Add<Image>(Make(name, parent, x));
