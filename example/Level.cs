@@ -14,7 +14,6 @@ public static partial class Host
         // The stage the name tells, as the stage select sets it before loading (levelNN-M: NN big, M small from 1).
         GameManager.bigLv = int.Parse(name.Substring(5, 2));
         GameManager.smallv = int.Parse(name.Substring(8)) - 1;
-        if (Resources.Load("OKPerfab/wool") == null) RegisterLevelAssets();
 
         Wall("Ledge", -0.5f, 0, 4, 1);
         Wall("Floor", 7.5f, -1, 20, 1);
@@ -143,7 +142,7 @@ public static partial class Host
         creat.woolnumui = numui.transform;
         creat.uidir = Many(4, i => Sprite("dir" + i, creatui.transform));
         creat.woolcount = Many(2, i => Sprite("count" + i, numui.transform));
-        creat.woolnumsprite = Many(11, i => Blank("num" + i));
+        creat.woolnumsprite = Blanks("num", 11);
         creat.wolftran = face.transform;
         creat.enabled = false;
 
@@ -166,13 +165,6 @@ public static partial class Host
         go.transform.SetParent(parent, false);
         go.SetActive(active);
         return go.AddComponent<Animator>();
-    }
-
-    static Image Img(string name, Transform parent)
-    {
-        var img = Add<Image>(Make(name, parent));
-        img.sprite = Blank(name);
-        return img;
     }
 
     static void BuildGameUI()
@@ -208,8 +200,8 @@ public static partial class Host
         gold.enabled = false;
         ui.goldwool = (RectTransform)gold.transform;
         ui.goldwool.anchoredPosition = new Vector2(-800, -60);
-        ui.numsprite = Many(10, i => Blank("num" + i));
-        ui.buynumsprite = Many(10, i => Blank("buynum" + i));
+        ui.numsprite = Blanks("num", 10);
+        ui.buynumsprite = Blanks("buynum", 10);
         ui.coinsimage = Many(4, i => Img("Coin" + i, c));
         ui.goldwoolimage = Img("GoldWoolNum", c);
         ui.stopcloseimage = Img("StopCloseImage", c);
@@ -251,26 +243,5 @@ public static partial class Host
         Touch("help", ui.HelpBtnPutDown, ui.HelpBtnPutUp);
         Touch("shopclose", ui.ShopCloseBtnPutDown, ui.ShopCloseBtnPutUp);
         Button("buytips", ui.BuyTipsBtnClick);
-    }
-
-    /// <summary>The wool block prefab and the level's sounds, until Menus.cs registers them.</summary>
-    static void RegisterLevelAssets()
-    {
-        Resources.Register("OKPerfab/wool", Engine.BuildAsset(() =>
-        {
-            GameObject w = Make("wool", null, 0, 0, "Wool", 9);
-            var box = Add<BoxCollider2D>(w);
-            var poly = Add<PolygonCollider2D>(w);
-            poly.points = new[] { new Vector2(-0.5f, -0.5f), new Vector2(0.5f, -0.5f), new Vector2(0.5f, 0.5f), new Vector2(-0.5f, 0.5f) };
-            poly.enabled = false;
-            Add<Animator>(w);
-            var shape = Add<WoolCollider>(w);
-            shape.box2d = box; shape.poly2d = poly;
-            Add<SpriteRenderer>(Make("sprite", w.transform)).sprite = Blank("wool");
-            return w;
-        }));
-        foreach (string clip in new[] { "Audio/win", "Audio/fail", "Audio/0011" })
-            Resources.Register(clip, new AudioClip { name = clip });
-        Resources.Register("Texture/Wolf_002/SplitHair", Blank("SplitHair"));
     }
 }

@@ -182,8 +182,15 @@ public static partial class Host
         Resources.Register("OKPerfab/wool", Engine.BuildAsset(() =>
         {
             GameObject wool = Make("wool", tag: "Wool", layer: 9);
-            Add<BoxCollider2D>(wool).size = Vector2.one;
+            var box = Add<BoxCollider2D>(wool);
+            box.size = Vector2.one;
             Add<Animator>(wool);
+            // Resting on something, the block takes its polygon shape (WoolCollider swaps them).
+            var shape = Add<WoolCollider>(wool);
+            shape.box2d = box;
+            shape.poly2d = Add<PolygonCollider2D>(wool);
+            shape.poly2d.points = new[] { new Vector2(-0.5f, -0.5f), new Vector2(0.5f, -0.5f), new Vector2(0.5f, 0.5f), new Vector2(-0.5f, 0.5f) };
+            shape.poly2d.enabled = false;
             Add<SpriteRenderer>(Make("sprite", wool.transform, layer: 9)).sprite = Blank("SplitHair");
             return wool;
         }));

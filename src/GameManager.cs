@@ -255,6 +255,8 @@ public class GameManager : MonoBehaviour
     }
     public void GameStartAnim()
     {
+        // A skip has already ended the game; the player walking out of view then starts nothing.
+        if (gamestate == GameState.end) return;
         gamestate = GameState.anim;
         for (int i = 0; i < event_staranim.Count; i++)
          {

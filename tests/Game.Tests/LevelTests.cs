@@ -2,13 +2,17 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The level room (example/Level.cs) played as a player would, on a phone unless told otherwise.</summary>
+/// <summary>The level room (example/Level.cs) played as a player would, on a phone unless told otherwise:
+/// the start ledge at x -2.5..1.5 over a pit, the floor below it to the right, the flag at x 14.</summary>
 public class LevelTests : Fresh
 {
     static GameObject Player { get { return GameObject.Find("Player"); } }
     static PlayerState State { get { return Player.GetComponent<PlayerStateControl>().playerstate; } }
     static Vector3 At { get { return Player.transform.position; } }
-    static GameUI UI { get { return Object.FindObjectOfType<GameUI>(); } }
+    static PlayerData Data { get { return Player.GetComponent<PlayerData>(); } }
+    static float[] Wools { get { return Data.wools.Select(w => w.woolobj.transform.position.x).ToArray(); } }
+    static GameManager Manager { get { return Object.FindObjectOfType<GameManager>(); } }
+    static AudioSource Music { get { return Manager.bgm; } }
     static bool Shown(string name) { GameObject go = GameObject.Find(name); return go != null && go.activeInHierarchy; }
 
     static void Load(string level = "level00-1") { Engine.LoadScene(level); Engine.Step(130); }
@@ -16,16 +20,16 @@ public class LevelTests : Fresh
     static void Release(string button) { Host.Buttons[button].up(); Engine.Step(); }
     static void Hold(string button, int frames) { Host.Buttons[button].down(); Engine.Step(frames); Host.Buttons[button].up(); Engine.Step(); }
     static void Click(string button) { Press(button); Release(button); }
-    static void Tap(KeyCode key) { Input.Press(key); Engine.Step(); Input.Release(key); Engine.Step(); }
+    /// <summary>Off the ledge onto the floor: the player stands at (2, 0).</summary>
+    static void Land() { Hold("right", 45); Engine.Step(30); }
 
-    /// <summary>Holds A and spins one segment a direction, then lets go of A.</summary>
-    static void Spin(params string[] dirs)
+    /// <summary>Holds A (spin mode) and spins one segment each direction; lets go of A unless told.</summary>
+    static void Spin(bool letGo, params string[] dirs)
     {
         Press("A");
         Engine.Step(2);
         foreach (string d in dirs) { Click(d); Engine.Step(10); }
-        Release("A");
-        Engine.Step(2);
+        if (letGo) { Release("A"); Engine.Step(2); }
     }
 
     [Fact]
@@ -43,6 +47,97 @@ public class LevelTests : Fresh
         Hold("right", 200);
         Engine.Step(60);
         Assert.Equal(At.x, cam.transform.position.x, 1);
+    }
+
+    [Fact]
+    public void PauseStopsThePlayerAndDucksTheMusicUntilReplay()
+    {
+        Load();
+        Hold("right", 45);
+        Assert.Equal(PlayerState.fly, State);
+        Click("stop");
+        Assert.Equal(GameState.stop, GameManager.gamestate);
+        Assert.Equal(0.1f, Music.volume);
+        Vector3 paused = At;
+        Hold("right", 30);
+        Assert.Equal(paused, At);
+        Assert.True(Shown("StopMenu") && Shown("StopReplay"));
+        Assert.Equal(Vector3.zero, GameObject.Find("PausePaper").transform.localPosition);
+
+        Click("replay");
+        Assert.Equal(GameState.running, GameManager.gamestate);
+        Assert.Equal(0.8f, Music.volume);
+        Engine.Step(30);
+        Assert.Equal(PlayerState.idle, State);
+        Assert.Equal(0, At.y);
+        Engine.Step(30);
+        Assert.False(Shown("StopMenu"));
+
+        Input.Press(KeyCode.Escape);
+        Engine.Step();
+        Input.Release(KeyCode.Escape);
+        Assert.Equal(GameState.stop, GameManager.gamestate);
+    }
+
+    [Fact]
+    public void RestartReloadsTheStageAndMenuGoesBackToTheStageSelect()
+    {
+        Load("level01-2");
+        Land();
+        Click("restart");
+        Assert.Equal("level01-2", Application.loadedLevelName);
+        Assert.Equal(new Vector3(0, 1, 0), At);
+        Click("menu");
+        Assert.Equal("ChooseScene", Application.loadedLevelName);
+        Assert.Equal(1, ChooseMenu.lv);
+    }
+
+    [Fact]
+    public void FallingIntoThePitLosesAndShowsTheLosePanel()
+    {
+        Load();
+        Hold("left", 80);
+        Engine.Step(100);
+        Assert.Equal(PlayerState.dead, State);
+        Assert.Equal(GameState.end, GameManager.gamestate);
+        Assert.Equal("fail", Music.clip.name);
+        Engine.Step(150);
+        Assert.True(Shown("LoseGameOver") && Shown("LoseMenu") && Shown("LoseReplay"));
+        Assert.False(Shown("WinUI"));
+        Assert.Equal(0, GameDataManager.Init().GetLvStar("0-0"));
+    }
+
+    [Fact]
+    public void WalkingToTheFlagWinsSavesStarsAndShowsThem()
+    {
+        Load();
+        Hold("right", 290);
+        Assert.Equal(PlayerState.anim, State);
+        Assert.Equal(GameState.crossendpoint, GameManager.gamestate);
+        Assert.Equal(2, GameDataManager.Init().GetLvStar("0-0"));
+        Assert.Equal(2, GameDataManager.Init().GetPlayerAllStar());
+        Assert.Equal(1, GameDataManager.Init().GetCurrentLv(0));
+        Engine.Step(150);
+        Assert.Null(Player);
+        Assert.Equal(GameState.anim, GameManager.gamestate);
+        Engine.Step(300);
+        Assert.Equal(GameState.end, GameManager.gamestate);
+        Assert.Equal("win", Music.clip.name);
+        Assert.Equal(new[] { true, true, false }, Object.FindObjectOfType<GameUI>().win_stars.Select(s => s.activeSelf));
+        Assert.True(Shown("WinNext") && Shown("WinMenu") && Shown("WinReplay"));
+    }
+
+    [Fact]
+    public void SkipShowsTheWinPanelAtOnceAndOnlyOnce()
+    {
+        Load();
+        Hold("right", 290);
+        Click("skip");
+        Assert.Equal(GameState.end, GameManager.gamestate);
+        Engine.Step(600);
+        Assert.Null(Player);
+        Assert.Equal(GameState.end, GameManager.gamestate);
+        Assert.Equal(new[] { "showin" }, GameObject.Find("WinUIBk").GetComponent<Animator>().triggers);
     }
 
     [Fact]
@@ -68,20 +163,156 @@ public class LevelTests : Fresh
     }
 
     [Fact]
-    public void WalkingToTheFlagWinsSavesStarsAndShowsThem()
+    public void SpinningLaysOneSegmentAKeyUpToTheLimitAndSpendsTheBudget()
     {
         Load();
-        Hold("right", 280);
-        Assert.Equal(GameState.crossendpoint, GameManager.gamestate);
-        Assert.Equal(2, GameDataManager.Init().GetLvStar("0-0"));
-        Assert.Equal(2, GameDataManager.Init().GetPlayerAllStar());
-        Assert.Equal(1, GameDataManager.Init().GetCurrentLv(0));
-        Engine.Step(200);
-        Assert.Null(Player);
-        Assert.Equal(GameState.anim, GameManager.gamestate);
-        Engine.Step(300);
-        Assert.Equal(GameState.end, GameManager.gamestate);
-        Assert.Equal(new[] { true, true, false }, UI.win_stars.Select(s => s.activeSelf));
-        Assert.True(Shown("WinNext"));
+        Land();
+        Spin(false, "right", "right", "up");
+        Assert.Equal(new float[] { 3, 4, 4 }, Wools);
+        Assert.Equal(1, Data.wools[2].woolobj.transform.position.y);
+        Click("down");
+        Engine.Step(10);
+        Assert.Equal(new float[] { 3, 4 }, Wools);
+        foreach (string d in new[] { "right", "right", "right" }) { Click(d); Engine.Step(10); }
+        Assert.Equal(new float[] { 3, 4, 5, 6 }, Wools);
+        Assert.Equal(6, GameManager.Current_LvCanBorn);
+        Release("A");
+        Assert.Equal(2, GameManager.Current_LvCanBorn);
+        Assert.True(Player.GetComponent<PlayerNormalControl>().enabled);
+        Assert.False(Player.GetComponent<PlayerCreatWoolControl>().enabled);
+    }
+
+    [Fact]
+    public void ThrownWoolArcsAndLandsAndPutDownWoolFallsWhenLeft()
+    {
+        Load();
+        Land();
+        Spin(true, "right", "right");
+        Click("up");
+        Engine.Step(40);
+        Assert.Equal(new[] { new Vector3(4, 0, 0), new Vector3(5, 0, 0) }, Data.woolsout.Select(w => w.woolobj.transform.position));
+        Assert.Equal(PlayerState.idle, State);
+
+        Spin(true, "up");
+        Click("down");
+        Transform wool = Data.woolsout[0].woolobj.transform;
+        Assert.Equal(new Vector3(2, 1, 0), wool.position);
+        Hold("right", 40);
+        Engine.Step(30);
+        Assert.Equal(new Vector3(2, 0, 0), wool.position);
+    }
+
+    [Fact]
+    public void PullingTheChainBringsThePlayerToItsGroundedEnd()
+    {
+        Load();
+        Land();
+        Spin(true, "right", "right", "right");
+        Press("A");
+        Engine.Step(40);
+        Release("A");
+        Assert.Equal(new Vector3(5, 0, 0), At);
+        Assert.Empty(Data.wools);
+        Assert.Equal(PlayerState.idle, State);
+    }
+
+    [Fact]
+    public void BoxesArePushedByWalkingAndSpinningAndFallWhenUnsupported()
+    {
+        Load();
+        GameObject box = Host.Box("Box", 5, 0), ledgebox = Host.Box("LedgeBox", -1, 1);
+        Land();
+        Spin(false, "right", "right", "right");
+        Assert.Equal(6, box.transform.position.x);
+        Release("A");
+        Hold("right", 60);
+        Assert.True(box.transform.position.x > 7);
+
+        Engine.LoadScene("level00-1");
+        ledgebox = Host.Box("LedgeBox", -1, 1);
+        Engine.Step(130);
+        Hold("left", 55);
+        Engine.Step(10);
+        Assert.True(ledgebox.transform.position.y < 0);
+        Assert.Equal(1, At.y);
+    }
+
+    [Fact]
+    public void KeysInTheEditorReachTheSameActionsAsTheButtons()
+    {
+        Application.platform = RuntimePlatform.LinuxEditor;
+        Load();
+        Input.Press(KeyCode.D); Engine.Step(45); Input.Release(KeyCode.D); Engine.Step(30);
+        Assert.Equal(0, At.y);
+        Input.Press(KeyCode.Space); Engine.Step(3);
+        Input.Press(KeyCode.D); Engine.Step(); Input.Release(KeyCode.D); Engine.Step(10);
+        Input.Release(KeyCode.Space); Engine.Step(2);
+        Assert.Equal(new float[] { 3 }, Wools);
+        Assert.Equal(5, GameManager.Current_LvCanBorn);
+        Input.Press(KeyCode.W); Engine.Step(); Input.Release(KeyCode.W); Engine.Step(40);
+        Assert.True(Data.woolisthrow);
+
+        Application.platform = RuntimePlatform.Android;
+        Input.Press(KeyCode.A); Engine.Step(30); Input.Release(KeyCode.A); Engine.Step();
+        Assert.Equal(2, At.x, 1);
+    }
+
+    // The rules the jobs rest on.
+
+    [Fact]
+    public void PausingInSpinModeSpendsTheSpunWoolOnce()
+    {
+        Load();
+        Land();
+        Spin(false, "right", "right");
+        Click("stop");
+        Assert.Equal(4, GameManager.Current_LvCanBorn);
+        Click("replay");
+        Release("A");
+        Assert.Equal(4, GameManager.Current_LvCanBorn);
+    }
+
+    [Fact]
+    public void StarsAreOneForTheWinOneForKeepingInBudgetOneForAllGoldWoolAndOnlyTheGainIsAdded()
+    {
+        var data = GameDataManager.Init();
+        Load("level00-3");
+        GameManager.Current_GoldWool = 111;
+        Manager.GameToWin();
+        Assert.Equal(3, GameManager.winstar);
+        Assert.Equal(3, data.GetLvStar("0-2"));
+        Assert.Equal(3, data.GetPlayerAllStar());
+        Assert.Equal(0, data.GetCurrentLv(0));
+
+        data.SetCurrentLv(0, 2);
+        Load("level00-3");
+        GameManager.Current_LvCanBorn = -1;
+        Manager.GameToWin();
+        Assert.Equal(1, GameManager.winstar);
+        Assert.Equal(3, data.GetLvStar("0-2"));
+        Assert.Equal(3, data.GetPlayerAllStar());
+        Assert.Equal(3, data.GetCurrentLv(0));
+
+        data.SetCurrentLv(0, 4);
+        Load("level00-5");
+        Manager.GameToWin();
+        Assert.Equal(4, data.GetCurrentLv(0));
+        Assert.Equal(5, data.GetPlayerAllStar());
+    }
+
+    [Theory]
+    [InlineData(0, 1, 1, "LoadingScene", "level00-3")]
+    [InlineData(0, 4, 1, "SlingMenu", "")]
+    [InlineData(1, 4, 3, "LoadingScene", "level02-1")]
+    [InlineData(1, 2, 3, "LoadingScene", "level01-4")]
+    [InlineData(2, 1, 1, "level02-2", "")]
+    public void NextGoesToTheNextStageTheNextChapterOrTheChapterMenu(int big, int small, int locklv, string scene, string loading)
+    {
+        GameDataManager.Init().SetLvLock(locklv);
+        Load("level0" + big + "-" + (small + 1));
+        Manager.GameNextLv();
+        Assert.Equal(loading, LoadingScene.loadinglv);
+        Engine.Step();
+        Assert.Equal(scene, Application.loadedLevelName);
     }
 }
