@@ -48,7 +48,7 @@ public static partial class Host
             case "release": Buttons[w[1]].up(); Engine.Step(); break;
             case "click": Buttons[w[1]].down(); Buttons[w[1]].up(); Engine.Step(); break;
             case "mouse": Input.mousePosition = new Vector3(Arg(1, 0), Arg(2, 0)); Engine.Step(); break;
-            case "mousedown": Input.mousePosition = new Vector3(Arg(1, 0), Arg(2, 0)); Input.Press(KeyCode.Mouse0); Pointer?.Invoke(Input.mousePosition); Engine.Step(); break;
+            case "mousedown": Input.mousePosition = new Vector3(Arg(1, 0), Arg(2, 0)); Input.Press(KeyCode.Mouse0); Engine.Step(); Pointer?.Invoke(Input.mousePosition); break;
             case "mouseup": Input.mousePosition = new Vector3(Arg(1, 0), Arg(2, 0)); Input.Release(KeyCode.Mouse0); Engine.Step(); break;
             default: throw new ArgumentException("unknown command " + w[0] + "; buttons here: " + string.Join(" ", Buttons.Keys));
         }
