@@ -39,7 +39,10 @@ namespace UnityEngine
             while (!done)
             {
                 IEnumerator top = stack.Peek();
-                if (!top.MoveNext())
+                bool more;
+                try { more = top.MoveNext(); }
+                catch (Exception e) { Debug.LogError(e); Stop(); return; }
+                if (!more)
                 {
                     stack.Pop();
                     if (stack.Count == 0) Stop();
@@ -155,6 +158,7 @@ namespace UnityEngine
             if (build == null) throw new ArgumentException("Scene '" + name + "' couldn't be loaded: it is not registered");
             foreach (GameObject go in objects.Where(g => g.transform.parent == null && !g.keep).ToList()) DestroyNow(go);
             Application.loadedLevelName = name;
+            if (!sceneOrder.Contains(name)) sceneOrder.Add(name);
             Application.loadedLevel = sceneOrder.IndexOf(name);
             building = true;
             built.Clear();
@@ -368,6 +372,7 @@ namespace UnityEngine
             foreach (Component c in src.components)
             {
                 var copy = (Component)MemberwiseCopy(c);
+                copy.NewId();
                 copy.gameObject = go;
                 if (copy is Behaviour b) { b.awoken = false; b.started = false; }
                 if (copy is MonoBehaviour mb) mb.coroutines = new List<Coroutine>();

@@ -19,6 +19,7 @@ namespace UnityEngine
         public virtual string name { get { return _name; } set { _name = value; } }
         public HideFlags hideFlags { get; set; }
         public int GetInstanceID() { return id; }
+        internal void NewId() { id = nextId++; }
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
         static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.destroyed; }
