@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -13,6 +14,14 @@ public abstract class Fresh : IDisposable
     protected Fresh()
     {
         Engine.Reset();
+        // The scripts keep static state: a new start of the program begins with their initial values.
+        foreach (Type t in typeof(GameManager).Assembly.GetTypes())
+        {
+            if (t.Name.Contains('<') || t.IsGenericTypeDefinition) continue;
+            foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+            t.TypeInitializer?.Invoke(null, null);
+        }
         PlayerPrefs.path = prefs;
         AndroidJavaObject.PayAnswer = "1";
         AndroidJavaObject.ShareAnswer = "1";
