@@ -1,24 +1,12 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>The menu scenes of the example, with the game's process-wide state new for each test.</summary>
+/// <summary>The menu scenes of the example.</summary>
 public abstract class MenuBase : Fresh
 {
-    protected MenuBase() { Restart(); }
-
-    /// <summary>A new start of the program on the same save file: the game's process-wide state is new.</summary>
-    protected void Restart()
-    {
-        Engine.Reset();
-        PlayerPrefs.path = prefs;
-        typeof(ApplicationManager).GetField("appmanager", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-        SlingMenu.MIDDLELV = -1;
-    }
-
     protected static void Do(params string[] commands)
     {
         foreach (string c in commands) Host.Command(c.Split(' '));
