@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>The level room (example/Level.cs) played as a player would, on a phone unless told otherwise:
-/// the start ledge at x -2.5..1.5 over a pit, the floor below it to the right, the flag at x 14.</summary>
+/// the plain room level04-1: the start ledge at x -2.5..1.5 over a pit, the floor below it to the right, the flag at x 14.</summary>
 public class LevelTests : Fresh
 {
     static GameObject Player { get { return GameObject.Find("Player"); } }
@@ -15,7 +15,7 @@ public class LevelTests : Fresh
     static AudioSource Music { get { return Manager.bgm; } }
     static bool Shown(string name) { GameObject go = GameObject.Find(name); return go != null && go.activeInHierarchy; }
 
-    static void Load(string level = "level00-1") { Engine.LoadScene(level); Engine.Step(130); }
+    static void Load(string level = "level04-1") { Engine.LoadScene(level); Engine.Step(130); }
     static void Press(string button) { Host.Buttons[button].down(); Engine.Step(); }
     static void Release(string button) { Host.Buttons[button].up(); Engine.Step(); }
     static void Hold(string button, int frames) { Host.Buttons[button].down(); Engine.Step(frames); Host.Buttons[button].up(); Engine.Step(); }
@@ -35,7 +35,7 @@ public class LevelTests : Fresh
     [Fact]
     public void BeginPlaysThenRunsAndTheCameraZoomsInOnThePlayer()
     {
-        Engine.LoadScene("level00-1");
+        Engine.LoadScene("level04-1");
         Engine.Step();
         Assert.Equal(GameState.begin, GameManager.gamestate);
         Engine.Step();
@@ -82,14 +82,14 @@ public class LevelTests : Fresh
     [Fact]
     public void RestartReloadsTheStageAndMenuGoesBackToTheStageSelect()
     {
-        Load("level01-2");
+        Load("level04-2");
         Land();
         Click("restart");
-        Assert.Equal("level01-2", Application.loadedLevelName);
+        Assert.Equal("level04-2", Application.loadedLevelName);
         Assert.Equal(new Vector3(0, 1, 0), At);
         Click("menu");
         Assert.Equal("ChooseScene", Application.loadedLevelName);
-        Assert.Equal(1, ChooseMenu.lv);
+        Assert.Equal(4, ChooseMenu.lv);
     }
 
     [Fact]
@@ -104,7 +104,7 @@ public class LevelTests : Fresh
         Engine.Step(150);
         Assert.True(Shown("LoseGameOver") && Shown("LoseMenu") && Shown("LoseReplay"));
         Assert.False(Shown("WinUI"));
-        Assert.Equal(0, GameDataManager.Init().GetLvStar("0-0"));
+        Assert.Equal(0, GameDataManager.Init().GetLvStar("4-0"));
     }
 
     [Fact]
@@ -114,9 +114,9 @@ public class LevelTests : Fresh
         Hold("right", 290);
         Assert.Equal(PlayerState.anim, State);
         Assert.Equal(GameState.crossendpoint, GameManager.gamestate);
-        Assert.Equal(2, GameDataManager.Init().GetLvStar("0-0"));
+        Assert.Equal(2, GameDataManager.Init().GetLvStar("4-0"));
         Assert.Equal(2, GameDataManager.Init().GetPlayerAllStar());
-        Assert.Equal(1, GameDataManager.Init().GetCurrentLv(0));
+        Assert.Equal(1, GameDataManager.Init().GetCurrentLv(4));
         Engine.Step(150);
         Assert.Null(Player);
         Assert.Equal(GameState.anim, GameManager.gamestate);
@@ -228,7 +228,7 @@ public class LevelTests : Fresh
         Hold("right", 60);
         Assert.True(box.transform.position.x > 7);
 
-        Engine.LoadScene("level00-1");
+        Engine.LoadScene("level04-1");
         ledgebox = Host.Box("LedgeBox", -1, 1);
         Engine.Step(130);
         Hold("left", 55);
