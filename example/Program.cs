@@ -1,6 +1,6 @@
 // The example host: starts the game at build index 0 (or the scene named on the command line), then
 // reads commands from standard input, one a line, steps the frames and prints one status line after each:
-//   hold KEY N | tap KEY | press BUTTON | release BUTTON | click BUTTON | mouse X Y | mousedown X Y |
+//   hold KEY N | tap KEY | keydown KEY | keyup KEY | press BUTTON | release BUTTON | click BUTTON | mouse X Y | mousedown X Y |
 //   mouseup X Y | wait N | quit
 // --editor runs as the Unity editor (Test_GameInput reads the keyboard); otherwise as an Android phone.
 using System;
@@ -44,6 +44,8 @@ public static partial class Host
                 Input.Press(Key(w[1])); Engine.Step(Arg(2, 1));
                 Input.Release(Key(w[1])); Engine.Step(); break;
             case "tap": Input.Press(Key(w[1])); Engine.Step(); Input.Release(Key(w[1])); Engine.Step(); break;
+            case "keydown": Input.Press(Key(w[1])); Engine.Step(); break;
+            case "keyup": Input.Release(Key(w[1])); Engine.Step(); break;
             case "press": Buttons[w[1]].down(); Engine.Step(); break;
             case "release": Buttons[w[1]].up(); Engine.Step(); break;
             case "click": Buttons[w[1]].down(); Buttons[w[1]].up(); Engine.Step(); break;
