@@ -20,8 +20,9 @@ public static partial class Host
         Wall("WallLeft", -6, 3, 1, 18);
         Wall("WallRight", 18, 3, 1, 18);
         GameObject dead = Make("DeadLine", null, 6, -7);
-        Add<BoxCollider2D>(dead).size = new Vector2(30, 1);
-        dead.GetComponent<BoxCollider2D>().isTrigger = true;
+        var line = Add<BoxCollider2D>(dead);
+        line.size = new Vector2(30, 1);
+        line.isTrigger = true;
         Add<OrganDeadLine>(dead);
         GameObject back = Make("BackGround", null, 0, 2);
         Add<SpriteRenderer>(back).sprite = Blank();
@@ -33,9 +34,9 @@ public static partial class Host
         clip.enabled = false;
         clip.events.Add((3.5f, "AnimEnd"));
         Add<EndAnimation>(anim);
-        Make("Main Camera", anim.transform, 15, 1).transform.localPosition = new Vector3(15, 1, 3);
+        Make("Main Camera", anim.transform).transform.localPosition = new Vector3(15, 1, 3);
 
-        GameObject cam = Make("MainCamera", null, 0, 1, "MainCamera");
+        GameObject cam = Make("MainCamera", tag: "MainCamera");
         cam.transform.position = new Vector3(0, 1, -10);
         Add<Camera>(cam).orthographicSize = 6;
         var follow = Add<CameraFollow>(cam);
