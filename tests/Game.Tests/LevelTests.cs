@@ -42,7 +42,11 @@ public class LevelTests : Fresh
         Assert.Equal(GameState.running, GameManager.gamestate);
         Camera cam = Camera.main;
         Assert.Equal(6, cam.orthographicSize);
-        Engine.Step(180);
+        Engine.Step(45);
+        Assert.True(Shown("startfx"));
+        Engine.Step(135);
+        Assert.Null(GameObject.Find("startfx"));
+        Assert.Null(GameObject.Find("Loading"));
         Assert.Equal(3.5f, cam.orthographicSize, 2);
         Hold("right", 200);
         Engine.Step(60);
