@@ -70,13 +70,13 @@ namespace UnityEngine
     public static class Physics2D
     {
         public static Vector2 gravity = new Vector2(0, -9.81f);
-        static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
+        static List<(Collider2D, Collider2D)> touching = new List<(Collider2D, Collider2D)>(); // in scene order
 
         /// <summary>Trigger messages: a pair of colliders, one a trigger, whose bounds overlap: Enter, Stay, then Exit.</summary>
         internal static void UpdateTriggers()
         {
             Collider2D[] all = Live(~0);
-            var now = new HashSet<(Collider2D, Collider2D)>();
+            var now = new List<(Collider2D, Collider2D)>();
             foreach (Collider2D a in all.Where(c => c.isTrigger))
                 foreach (Collider2D b in all)
                 {
