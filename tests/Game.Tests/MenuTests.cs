@@ -210,7 +210,6 @@ public class MenuTests : MenuBase
     [Fact]
     public void LoadingScreenLoadsItsLevelInTheBackgroundThenOpensIt()
     {
-        Engine.RegisterScene("level02-5", -1, () => new GameObject("room"));
         LoadingScene.loadinglv = "level02-5";
         Open("LoadingScene");
         var anim = Find<LoadingScene>().loadinganim;
