@@ -37,9 +37,9 @@ public static partial class Host
             case "level02-2": LinkSwitch(5, 8, Door(10, 2, 1, true, false)); break;
             case "level02-3": CameraSet(8, 0, 10, 4, 3); break;
             case "level02-4": Door(7, 2, 1, true, true, Switch(4)); break;
-            case "level02-5": Box("Box", -1, 1); break;
+            case "level02-5": WindWall(7, 2.5f, new Vector2(3, 5), new Vector2(1, 5), false, 1, true, false, Switch(4)); break;
             case "level03-1": Ghost(10, 3); break;
-            case "level03-2": Add<HotWave>(Camera.main.gameObject).curShader = new Shader(); ScrollingBack(); break;
+            case "level03-2": Add<HotWave>(Camera.main.gameObject).curShader = new Shader(); ScrollingBack(); Box("Box", -1, 1); break;
             case "level03-3": Laser(7, 4, 180, 10, true, 1, true, false); Box("Box", 7, 0); break;
             case "level03-4": Clamp(6, 1, 3, 10, 1, false, Switch(4)); Box("Box", 6, 0); break;
             case "level03-5": Door(7, 2, 1, true, false, Switch(4)); break;

@@ -241,13 +241,18 @@ public class OrganTests : Fresh
     }
 
     [Fact]
-    public void TheDeadLineRemovesABoxAndKillsThePlayer()
+    public void TheDeadLineRemovesABoxPushedIntoThePit()
     {
-        Load("level02-5");
-        Walk("left", 120);
-        Engine.Step(60);
+        Load("level03-2");
+        Transform box = GameObject.Find("Box").transform;
+        Host.Buttons["left"].down();
+        for (int i = 0; i < 120 && box.position.y > 0.9f; i++) Engine.Step();
+        Host.Buttons["left"].up();
+        Engine.Step();
+        Assert.Equal(1, At.y);
+        for (int i = 0; i < 120 && box; i++) Engine.Step();
         Assert.Null(GameObject.Find("Box"));
-        Assert.Equal(PlayerState.dead, State);
+        Assert.Equal(GameState.running, GameManager.gamestate);
     }
 
     [Fact]
