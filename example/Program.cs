@@ -77,9 +77,12 @@ public static partial class Host
         string p = player == null ? "-" : string.Format("({0:0.00}, {1:0.00}) {2}", player.transform.position.x,
             player.transform.position.y, player.GetComponent<PlayerStateControl>()?.playerstate);
         bool level = GameObject.FindObjectOfType<GameManager>() != null;
+        // In the stage select: the stars each stage shows.
+        ChooseMenu choose = GameObject.FindObjectOfType<ChooseMenu>();
+        string stars = level ? GameManager.winstar.ToString() : choose == null ? "-" : string.Join(" ",
+            Enumerable.Range(0, choose.lvstarimage.Count / 3).Select(i => choose.lvstarimage.Skip(i * 3).Take(3).Count(s => s.enabled)));
         return string.Format("scene {0} | player {1} | game {2} | coins {3} | wool {4} | stars {5}",
             Application.loadedLevelName, p, level ? GameManager.gamestate.ToString() : "-",
-            GameDataManager.Init().GetPlayerCoin(), level ? GameManager.Current_LvCanBorn.ToString() : "-",
-            level ? GameManager.winstar.ToString() : "-");
+            GameDataManager.Init().GetPlayerCoin(), level ? GameManager.Current_LvCanBorn.ToString() : "-", stars);
     }
 }
