@@ -4,33 +4,14 @@ using Xunit;
 
 /// <summary>The level room (example/Level.cs) played as a player would, on a phone unless told otherwise:
 /// the plain room level04-1: the start ledge at x -2.5..1.5 over a pit, the floor below it to the right, the flag at x 14.</summary>
-public class LevelTests : Fresh
+public class LevelTests : InLevel
 {
-    static GameObject Player { get { return GameObject.Find("Player"); } }
-    static PlayerState State { get { return Player.GetComponent<PlayerStateControl>().playerstate; } }
-    static Vector3 At { get { return Player.transform.position; } }
-    static PlayerData Data { get { return Player.GetComponent<PlayerData>(); } }
     static float[] Wools { get { return Data.wools.Select(w => w.woolobj.transform.position.x).ToArray(); } }
     static GameManager Manager { get { return Object.FindObjectOfType<GameManager>(); } }
     static AudioSource Music { get { return Manager.bgm; } }
-    static bool Shown(string name) { GameObject go = GameObject.Find(name); return go != null && go.activeInHierarchy; }
 
-    static void Load(string level = "level04-1") { Engine.LoadScene(level); Engine.Step(130); }
-    static void Press(string button) { Host.Buttons[button].down(); Engine.Step(); }
-    static void Release(string button) { Host.Buttons[button].up(); Engine.Step(); }
-    static void Hold(string button, int frames) { Host.Buttons[button].down(); Engine.Step(frames); Host.Buttons[button].up(); Engine.Step(); }
-    static void Click(string button) { Press(button); Release(button); }
     /// <summary>Off the ledge onto the floor: the player stands at (2, 0).</summary>
-    static void Land() { Hold("right", 45); Engine.Step(30); }
-
-    /// <summary>Holds A (spin mode) and spins one segment each direction; lets go of A unless told.</summary>
-    static void Spin(bool letGo, params string[] dirs)
-    {
-        Press("A");
-        Engine.Step(2);
-        foreach (string d in dirs) { Click(d); Engine.Step(10); }
-        if (letGo) { Release("A"); Engine.Step(2); }
-    }
+    static void Land() { Walk("right", 45); Engine.Step(30); }
 
     [Fact]
     public void BeginPlaysThenRunsAndTheCameraZoomsInOnThePlayer()
@@ -48,7 +29,7 @@ public class LevelTests : Fresh
         Assert.Null(GameObject.Find("startfx"));
         Assert.Null(GameObject.Find("Loading"));
         Assert.Equal(3.5f, cam.orthographicSize, 2);
-        Hold("right", 200);
+        Walk("right", 200);
         Engine.Step(60);
         Assert.Equal(At.x, cam.transform.position.x, 1);
     }
@@ -57,13 +38,13 @@ public class LevelTests : Fresh
     public void PauseStopsThePlayerAndDucksTheMusicUntilReplay()
     {
         Load();
-        Hold("right", 45);
+        Walk("right", 45);
         Assert.Equal(PlayerState.fly, State);
         Click("stop");
         Assert.Equal(GameState.stop, GameManager.gamestate);
         Assert.Equal(0.1f, Music.volume);
         Vector3 paused = At;
-        Hold("right", 30);
+        Walk("right", 30);
         Assert.Equal(paused, At);
         Assert.True(Shown("StopMenu") && Shown("StopReplay"));
         Assert.Equal(Vector3.zero, GameObject.Find("PausePaper").transform.localPosition);
@@ -100,7 +81,7 @@ public class LevelTests : Fresh
     public void FallingIntoThePitLosesAndShowsTheLosePanel()
     {
         Load();
-        Hold("left", 80);
+        Walk("left", 80);
         Engine.Step(100);
         Assert.Equal(PlayerState.dead, State);
         Assert.Equal(GameState.end, GameManager.gamestate);
@@ -115,7 +96,7 @@ public class LevelTests : Fresh
     public void WalkingToTheFlagWinsSavesStarsAndShowsThem()
     {
         Load();
-        Hold("right", 290);
+        Walk("right", 290);
         Assert.Equal(PlayerState.anim, State);
         Assert.Equal(GameState.crossendpoint, GameManager.gamestate);
         Assert.Equal(2, GameDataManager.Init().GetLvStar("4-0"));
@@ -135,7 +116,7 @@ public class LevelTests : Fresh
     public void SkipShowsTheWinPanelAtOnceAndOnlyOnce()
     {
         Load();
-        Hold("right", 290);
+        Walk("right", 290);
         Click("skip");
         Assert.Equal(GameState.end, GameManager.gamestate);
         Engine.Step(600);
@@ -148,16 +129,16 @@ public class LevelTests : Fresh
     public void WalkingTurnsFallsOffTheLedgeLandsStopsAtAWallAndSleeps()
     {
         Load();
-        Hold("left", 20);
+        Walk("left", 20);
         Assert.Equal(1, GameObject.Find("Wolf_2D").transform.localScale.x);
-        Hold("right", 70);
+        Walk("right", 70);
         Assert.Equal(-1, GameObject.Find("Wolf_2D").transform.localScale.x);
         Assert.Equal(PlayerState.fly, State);
         Engine.Step(20);
         Assert.Equal(PlayerState.idle, State);
         Assert.Equal(0, At.y);
-        Hold("right", 30);
-        Hold("left", 90);
+        Walk("right", 30);
+        Walk("left", 90);
         Assert.Equal(2, At.x, 1);
         Engine.Step(8 * 60 + 5);
         Assert.Equal(PlayerState.sleep, State);
@@ -201,7 +182,7 @@ public class LevelTests : Fresh
         Click("down");
         Transform wool = Data.woolsout[0].woolobj.transform;
         Assert.Equal(new Vector3(2, 1, 0), wool.position);
-        Hold("right", 40);
+        Walk("right", 40);
         Engine.Step(30);
         Assert.Equal(new Vector3(2, 0, 0), wool.position);
     }
@@ -229,13 +210,13 @@ public class LevelTests : Fresh
         Spin(false, "right", "right", "right");
         Assert.Equal(6, box.transform.position.x);
         Release("A");
-        Hold("right", 60);
+        Walk("right", 60);
         Assert.True(box.transform.position.x > 7);
 
         Engine.LoadScene("level04-1");
         ledgebox = Host.Box("LedgeBox", -1, 1);
         Engine.Step(130);
-        Hold("left", 55);
+        Walk("left", 55);
         Engine.Step(10);
         Assert.True(ledgebox.transform.position.y < 0);
         Assert.Equal(1, At.y);

@@ -3,30 +3,11 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>Each organ in its room (example/Organs.cs), played with the touch buttons as a player would.</summary>
-public class OrganTests : Fresh
+public class OrganTests : InLevel
 {
-    static GameObject Player { get { return GameObject.Find("Player"); } }
-    static PlayerState State { get { return Player.GetComponent<PlayerStateControl>().playerstate; } }
-    static Vector3 At { get { return Player.transform.position; } }
-    static PlayerData Data { get { return Player.GetComponent<PlayerData>(); } }
     static T Organ<T>() where T : Component { return Object.FindObjectOfType<T>(); }
-    static bool Shown(string name) { GameObject go = GameObject.Find(name); return go != null && go.activeInHierarchy; }
 
-    static void Load(string level) { Engine.LoadScene(level); Engine.Step(130); }
-    static void Press(string button) { Host.Buttons[button].down(); Engine.Step(); }
-    static void Release(string button) { Host.Buttons[button].up(); Engine.Step(); }
-    static void Click(string button) { Press(button); Release(button); }
-    static void Walk(string button, int frames) { Host.Buttons[button].down(); Engine.Step(frames); Host.Buttons[button].up(); Engine.Step(); }
 
-    /// <summary>Holds A, spins one segment a direction, lets go of A.</summary>
-    static void Spin(params string[] dirs)
-    {
-        Press("A");
-        Engine.Step(2);
-        foreach (string d in dirs) { Click(d); Engine.Step(10); }
-        Release("A");
-        Engine.Step(2);
-    }
 
     [Fact]
     public void TheFirstLevelPopupPausesTheGameAndClosingItResumes()
@@ -98,7 +79,7 @@ public class OrganTests : Fresh
         var door = Organ<OrganDoor>();
         Walk("right", 110);
         Assert.True(door.IsOpen);
-        Spin("right", "right", "right");
+        Spin(true, "right", "right", "right");
         Assert.False(door.IsOpen);
         Assert.Empty(Data.wools);
         Assert.NotEqual(PlayerState.dead, State);
@@ -170,7 +151,7 @@ public class OrganTests : Fresh
         Assert.Equal(7, At.x, 2);
         Walk("left", 20);
         Assert.Equal(7, At.x, 2);
-        Spin("right");
+        Spin(true, "right");
         Assert.False(Organ<OrganSucker>().IsOpen);
         Assert.Equal(PlayerState.idle, State);
     }
@@ -180,7 +161,7 @@ public class OrganTests : Fresh
     {
         Load("level01-3");
         Walk("right", 80);
-        Spin("up");
+        Spin(true, "up");
         Walk("right", 60);
         Assert.Equal(PlayerState.inwind, State);
         Assert.True(At.y > 1);
@@ -197,7 +178,7 @@ public class OrganTests : Fresh
         Load("level01-4");
         Walk("right", 150);
         Assert.True(Organ<OrganBackBox>().IsOpen);
-        Spin("left", "left", "left");
+        Spin(true, "left", "left", "left");
         Assert.False(Organ<OrganBackBox>().IsOpen);
         Assert.Equal(PlayerState.dead, State);
     }
@@ -234,7 +215,7 @@ public class OrganTests : Fresh
         Load("level02-1");
         Transform box = GameObject.Find("Box").transform;
         Walk("right", 90);
-        Spin("right");
+        Spin(true, "right");
         Assert.Equal(5, box.position.x, 2);
         Walk("right", 60);
         Assert.True(box.position.x > 6);
@@ -290,12 +271,12 @@ public class OrganTests : Fresh
     {
         Load("level00-5");
         Transform hint = GameObject.Find("HelpTrigger").transform;
-        Spin("right", "right");
+        Spin(true, "right", "right");
         Engine.Step(20);
         Assert.Equal(0, hint.localScale.x);
-        Spin();
+        Spin(true);
         Engine.Step(20);
-        Spin("left");
+        Spin(true, "left");
         Engine.Step(20);
         Assert.Equal(-1, GameManager.Current_LvCanBorn);
         Assert.InRange(hint.localScale.x, 0.2f, 0.25f);
