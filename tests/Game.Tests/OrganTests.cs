@@ -7,8 +7,6 @@ public class OrganTests : InLevel
 {
     static T Organ<T>() where T : Component { return Object.FindObjectOfType<T>(); }
 
-
-
     [Fact]
     public void TheFirstLevelPopupPausesTheGameAndClosingItResumes()
     {
