@@ -21,7 +21,6 @@ namespace UnityEngine
         public void SetInteger(string name, int value) { parameters[name] = value; }
         public int GetInteger(string name) { return parameters.TryGetValue(name, out object v) ? (int)v : 0; }
         public void SetTrigger(string name) { parameters[name] = true; triggers.Add(name); }
-        public void ResetTrigger(string name) { parameters[name] = false; }
 
         internal override void OnEnabledInternal() { enabledAt = Time.time; fired = 0; }
         internal void FireEvents()

@@ -9,11 +9,9 @@ namespace UnityEngine
         public float volume = 1;
         public bool loop, mute, playOnAwake = true;
         public bool isPlaying { get; private set; }
-        public AudioClip lastOneShot;
         public void Play() { isPlaying = true; }
         public void Stop() { isPlaying = false; }
-        public void PlayOneShot(AudioClip clip) { lastOneShot = clip; }
-        public void PlayOneShot(AudioClip clip, float volumeScale) { lastOneShot = clip; }
+        public void PlayOneShot(AudioClip clip) { }
         internal override void OnEnabledInternal() { if (playOnAwake && clip != null) isPlaying = true; }
     }
 

@@ -245,12 +245,6 @@ namespace UnityEngine
             return c;
         }
 
-        internal static IEnumerator Delay(float seconds, Action action)
-        {
-            yield return new WaitForSeconds(seconds);
-            action();
-        }
-
         static Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
         internal static MethodInfo FindMethod(Type type, string name)
         {

@@ -126,10 +126,6 @@ namespace UnityEngine
         {
             return Engine.objects.FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
         }
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return Engine.objects.Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
-        }
 
         public void SendMessage(string method) { SendMessage(method, null); }
         public void SendMessage(string method, object value)
@@ -161,7 +157,6 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return gameObject.GetComponentInParent<T>(); }
         public T[] GetComponentsInParent<T>(bool includeInactive = false) { return gameObject.GetComponentsInParent<T>(includeInactive); }
-        public void SendMessage(string method, object value = null) { gameObject.SendMessage(method, value); }
     }
 
     public class Behaviour : Component
@@ -181,7 +176,6 @@ namespace UnityEngine
                 }
             }
         }
-        public bool isActiveAndEnabled { get { return _enabled && gameObject.activeInHierarchy; } }
         internal virtual void OnEnabledInternal() { }
     }
 
@@ -201,10 +195,5 @@ namespace UnityEngine
         public void StopCoroutine(IEnumerator routine) { foreach (Coroutine c in coroutines.Where(c => c.root == routine).ToList()) c.Stop(); }
         public void StopCoroutine(Coroutine routine) { routine?.Stop(); }
         public void StopAllCoroutines() { foreach (Coroutine c in coroutines.ToList()) c.Stop(); }
-        public void Invoke(string methodName, float time)
-        {
-            Engine.Run(this, Engine.Delay(time, () => Engine.FindMethod(GetType(), methodName).Invoke(this, null)), null);
-        }
-        public static void print(object message) { Debug.Log(message); }
     }
 }

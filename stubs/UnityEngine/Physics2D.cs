@@ -49,8 +49,8 @@ namespace UnityEngine
     {
         public bool isKinematic, fixedAngle;
         public Vector2 velocity;
-        public float gravityScale = 1, mass = 1;
-        public void AddForce(Vector2 force) { velocity += force / mass * Time.deltaTime; }
+        public float gravityScale = 1;
+        public void AddForce(Vector2 force) { velocity += force * Time.deltaTime; }
         internal void Simulate()
         {
             if (isKinematic) return;

@@ -39,7 +39,6 @@ namespace UnityEngine
         public static string GetString(string key, string defaultValue = "") { return Values().TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
         public static void SetString(string key, string value) { Values()[key] = value; Save(); }
         public static bool HasKey(string key) { return Values().ContainsKey(key); }
-        public static void DeleteKey(string key) { Values().Remove(key); Save(); }
         public static void DeleteAll() { Values().Clear(); Save(); }
     }
 }

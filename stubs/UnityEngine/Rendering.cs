@@ -8,7 +8,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float orthographicSize = 5;
-        public bool orthographic = true;
         public float aspect { get { return (float)Screen.width / Screen.height; } }
         public static Camera main
         {
@@ -45,7 +44,6 @@ namespace UnityEngine
         public bool enabled { get { return _enabled; } set { _enabled = value; } }
         public Material material = new Material((Shader)null);
         public Color color = Color.white;
-        public int sortingOrder;
         internal virtual Vector2 Size() { return Vector2.one; }
         public Bounds bounds
         {
@@ -56,7 +54,6 @@ namespace UnityEngine
                 return new Bounds(transform.position, new Vector3(Math.Abs(s.x * size.x), Math.Abs(s.y * size.y), 0));
             }
         }
-        public bool isVisible { get { return visible; } }
 
         internal static void UpdateVisibility()
         {
@@ -81,7 +78,6 @@ namespace UnityEngine
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite;
-        public bool flipX, flipY;
         internal override Vector2 Size() { return sprite != null ? sprite.size : Vector2.one; }
     }
 
@@ -108,7 +104,6 @@ namespace UnityEngine
     public class Shader : Object
     {
         public bool isSupported = true;
-        public static Shader Find(string name) { return new Shader { name = name }; }
     }
 
     public class Material : Object
@@ -119,7 +114,6 @@ namespace UnityEngine
         public Material(Shader shader) { this.shader = shader; }
         public void SetColor(string property, Color value) { color = value; }
         public void SetTexture(string property, Texture value) { mainTexture = value; }
-        public void SetFloat(string property, float value) { }
     }
 
     public static class Graphics

@@ -14,7 +14,6 @@ namespace UnityEngine
         public static void Register(string path, params Object[] found) { assets[path] = found; }
 
         public static Object Load(string path) { return assets.TryGetValue(path, out Object[] a) ? a.FirstOrDefault() : null; }
-        public static Object Load(string path, Type type) { return LoadAll(path).FirstOrDefault(type.IsInstanceOfType); }
         public static T Load<T>(string path) where T : Object { return LoadAll<T>(path).FirstOrDefault(); }
         public static Object[] LoadAll(string path) { return assets.TryGetValue(path, out Object[] a) ? a : new Object[0]; }
         public static T[] LoadAll<T>(string path) where T : Object { return LoadAll(path).OfType<T>().ToArray(); }

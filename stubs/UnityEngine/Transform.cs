@@ -68,9 +68,7 @@ namespace UnityEngine
         }
         public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
         public void Translate(Vector3 v) { position += TransformDirection(v); }
-        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
         public void Rotate(Vector3 euler) { localRotation = localRotation * Quaternion.Euler(euler); }
-        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
 
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int i) { return children[i]; }

@@ -25,7 +25,6 @@ namespace UnityEngine.UI
     public class Image : MaskableGraphic
     {
         public Sprite sprite;
-        public float fillAmount = 1;
     }
 
     public class RawImage : MaskableGraphic
