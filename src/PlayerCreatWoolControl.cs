@@ -204,7 +204,7 @@ public class PlayerCreatWoolControl : MonoBehaviour
         }
         else
         {
-            if (playerstatecontrol.playerstate != PlayerState.cantcontrol)
+            if (playerstatecontrol.playerstate != PlayerState.cantcontrol && playerstatecontrol.playerstate != PlayerState.inwind)
             {
                 playerstatecontrol.playerstate = PlayerState.idle;
             }

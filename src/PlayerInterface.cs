@@ -437,8 +437,6 @@ public class PlayerInterface : MonoBehaviour
     /// </summary>
     public bool OutToWindWall(GameObject windwall)
     {
-        // Outside inwind the count is not lowered, so it can stay above zero after the state is
-        // changed elsewhere.
         if (playerstatecontrol.playerstate != PlayerState.cantcontrol&& playerstatecontrol.playerstate==PlayerState.inwind)
         {
             playerdata.inwindcount--;

@@ -171,6 +171,18 @@ public class OrganTests : InLevel
     }
 
     [Fact]
+    public void WoolSpunIntoTheWindFromTheGroundStillLiftsThePlayer()
+    {
+        Load("level01-3");
+        Walk("right", 113);
+        Assert.Equal(new Vector3(5, 0, 0), At);
+        Spin(true, "right");
+        Walk("right", 20);
+        Assert.Equal(PlayerState.inwind, State);
+        Assert.True(At.y > 1);
+    }
+
+    [Fact]
     public void TheCrusherClosingOnThePlayerKillsIt()
     {
         Load("level01-4");
