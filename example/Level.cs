@@ -72,11 +72,11 @@ public static partial class Host
         return go;
     }
 
-    /// <summary>A pushable box (tag Box, layer 12) of one cell at x, y, seen by the camera.</summary>
+    /// <summary>A pushable box (tag Box, layer 12) of one cell at x, y, seen by the camera; its collider is on the child cell.</summary>
     public static GameObject Box(string name, float x, float y, Transform parent = null)
     {
         GameObject go = Make(name, parent, x, y, "Box", 12);
-        Add<BoxCollider2D>(go);
+        Add<BoxCollider2D>(Make("Cell", go.transform, 0, 0, "Box", 12));
         Add<SpriteRenderer>(go).sprite = Blank();
         Add<BoxControl>(go);
         return go;
@@ -224,25 +224,30 @@ public static partial class Host
         Add<Animator>(paper);
         Add<PausePaperAnim>(paper).paperrender = Add<SkinnedMeshRenderer>(Make("Paper", paper.transform));
 
-        // The touch buttons: each hands its own image to the method it is wired to.
-        void Touch(string name, Action<RectTransform> down, Action<RectTransform> up)
+        // The touch buttons: each hands its own image to the method it is wired to, and takes a press only while
+        // the part of GameUI that holds it is shown; as on a touch screen, the release goes to the button pressed.
+        void Touch(string name, Action<RectTransform> down, Action<RectTransform> up, Func<bool> shown)
         {
             RectTransform image = Img(name + "Btn", ui.gameui.transform).rectTransform;
-            Button(name, () => down(image), () => up(image));
+            bool pressed = false;
+            Button(name, () => { pressed = shown(); if (pressed) down(image); }, () => { if (pressed) up(image); pressed = false; });
         }
-        Touch("left", ui.LeftPutDown, ui.LeftPutUp);
-        Touch("right", ui.RightPutDown, ui.RightPutUp);
-        Touch("up", ui.UpPutDown, ui.UpPutUp);
-        Touch("down", ui.DownPutDown, ui.DownPutUp);
-        Touch("A", ui.APutDown, ui.APutUp);
-        Touch("stop", ui.StopBtnPutDown, ui.StopBtnPutUp);
-        Touch("replay", ui.RePlayBtnPutDown, ui.RePlayBtnPutUp);
-        Touch("restart", ui.ReStartBtnPutDown, ui.ReStartBtnPutUp);
-        Touch("menu", ui.BackMenuBtnPutDown, ui.BackMenuBtnPutUp);
-        Touch("next", ui.NextBtnPutDown, ui.NextBtnPutUp);
-        Touch("skip", ui.SkipBtnPutDown, ui.SkipBtnPutUp);
-        Touch("help", ui.HelpBtnPutDown, ui.HelpBtnPutUp);
-        Touch("shopclose", ui.ShopCloseBtnPutDown, ui.ShopCloseBtnPutUp);
-        Button("buytips", ui.BuyTipsBtnClick);
+        Func<bool> playing = () => ui.gameui.blocksRaycasts && GameManager.gamestate == GameState.running;
+        Func<bool> paused = () => ui.stopui.blocksRaycasts, won = () => ui.win_next.gameObject.activeSelf;
+        Func<bool> panel = () => paused() || won() || ui.lose_replay.gameObject.activeSelf, inshop = () => ui.shopui.blocksRaycasts;
+        Touch("left", ui.LeftPutDown, ui.LeftPutUp, playing);
+        Touch("right", ui.RightPutDown, ui.RightPutUp, playing);
+        Touch("up", ui.UpPutDown, ui.UpPutUp, playing);
+        Touch("down", ui.DownPutDown, ui.DownPutUp, playing);
+        Touch("A", ui.APutDown, ui.APutUp, playing);
+        Touch("stop", ui.StopBtnPutDown, ui.StopBtnPutUp, playing);
+        Touch("replay", ui.RePlayBtnPutDown, ui.RePlayBtnPutUp, paused);
+        Touch("restart", ui.ReStartBtnPutDown, ui.ReStartBtnPutUp, panel);
+        Touch("menu", ui.BackMenuBtnPutDown, ui.BackMenuBtnPutUp, panel);
+        Touch("next", ui.NextBtnPutDown, ui.NextBtnPutUp, won);
+        Touch("skip", ui.SkipBtnPutDown, ui.SkipBtnPutUp, () => ui.winskip.enabled && !ui.winui.activeSelf);
+        Touch("help", ui.HelpBtnPutDown, ui.HelpBtnPutUp, playing);
+        Touch("shopclose", ui.ShopCloseBtnPutDown, ui.ShopCloseBtnPutUp, inshop);
+        Button("buytips", When(inshop, ui.BuyTipsBtnClick));
     }
 }

@@ -26,7 +26,7 @@ public static partial class Host
             case "level00-5":
                 manager.lvcanborn = 2;
                 Hint(4, 3, true);
-                HelpTips(8, 0, 20, "0-4", manager);
+                HelpTips(8, 0, 20, "tips0-4", manager);
                 break;
             case "level01-1": Laser(7, 4, 180, 10, true, 1, true, false, Switch(4)); break;
             case "level01-2": Sucker(7, 1, true, 1, true, false, Switch(8)); break;
@@ -97,7 +97,7 @@ public static partial class Host
         return go;
     }
 
-    /// <summary>The first level's help popup over the game UI, with its close button; the popup's clip pauses the game once shown.</summary>
+    /// <summary>The first level's help popup over the game UI, with its close button; the popup's clip pauses the game and hides the pause paper once shown.</summary>
     static void FirstHelp(GameManager manager)
     {
         GameObject popup = new GameObject("one_1_HelpTips", typeof(RectTransform));
@@ -105,9 +105,10 @@ public static partial class Host
         var tips = Add<one_1_HelpTips>(popup);
         tips.myrect = (RectTransform)popup.transform;
         RectTransform x = Img("X_Btn", popup.transform).rectTransform;
-        Button("helpx", () => tips.X_BtnPutDonw(x), () => tips.X_BtnPutUp(x));
+        Button("helpx", () => tips.X_BtnPutDonw(x), () => { tips.X_BtnPutUp(x); manager.GameOutHelp(); });
         var clip = Add<Animator>(manager.gameObject);
         clip.events.Add((0.1f, "GameStop"));
+        clip.events.Add((0.1f, "GameInHelp"));
     }
 
     /// <summary>A hint that grows in on its condition: over the wool budget (0-5) or all gold wool (0-1).</summary>

@@ -44,7 +44,7 @@ public class LevelTests : InLevel
         Assert.Equal(GameState.stop, GameManager.gamestate);
         Assert.Equal(0.1f, Music.volume);
         Vector3 paused = At;
-        Walk("right", 30);
+        Walk("right", 40);
         Assert.Equal(paused, At);
         Assert.True(Shown("StopMenu") && Shown("StopReplay"));
         Assert.Equal(Vector3.zero, GameObject.Find("PausePaper").transform.localPosition);
@@ -69,9 +69,14 @@ public class LevelTests : InLevel
     {
         Load("level04-2");
         Land();
+        Click("stop");
+        Engine.Step(40);
         Click("restart");
         Assert.Equal("level04-2", Application.loadedLevelName);
         Assert.Equal(new Vector3(0, 1, 0), At);
+        Engine.Step(130);
+        Click("stop");
+        Engine.Step(40);
         Click("menu");
         Assert.Equal("ChooseScene", Application.loadedLevelName);
         Assert.Equal(4, ChooseMenu.lv);
@@ -202,6 +207,18 @@ public class LevelTests : InLevel
     }
 
     [Fact]
+    public void PutDownWoolWalkedIntoABoxPushesTheBox()
+    {
+        Load("level02-1");
+        Land();
+        Spin(true, "right");
+        Click("down");
+        Engine.Step(30);
+        Walk("right", 60);
+        Assert.True(GameObject.Find("Box").transform.position.x > 6);
+    }
+
+    [Fact]
     public void BoxesArePushedByWalkingAndSpinningAndFallWhenUnsupported()
     {
         Load();
@@ -252,6 +269,7 @@ public class LevelTests : InLevel
         Spin(false, "right", "right");
         Click("stop");
         Assert.Equal(4, GameManager.Current_LvCanBorn);
+        Engine.Step(40);
         Click("replay");
         Release("A");
         Assert.Equal(4, GameManager.Current_LvCanBorn);

@@ -12,11 +12,13 @@ public class OrganTests : InLevel
     {
         Load("level00-1");
         Assert.Equal(GameState.stop, GameManager.gamestate);
+        Assert.False(GameObject.Find("Paper").GetComponent<SkinnedMeshRenderer>().enabled);
         Walk("right", 30);
         Assert.Equal(0, At.x);
         Click("helpx");
         Engine.Step(12);
         Assert.Equal(GameState.running, GameManager.gamestate);
+        Assert.True(GameObject.Find("Paper").GetComponent<SkinnedMeshRenderer>().enabled);
         Assert.Null(GameObject.Find("one_1_HelpTips"));
         Walk("right", 30);
         Assert.True(At.x > 1);
@@ -27,7 +29,8 @@ public class OrganTests : InLevel
     {
         Load("level00-1");
         Click("helpx");
-        Walk("right", 60 + 12);
+        Engine.Step(12);
+        Walk("right", 60);
         Assert.Equal(1, GameDataManager.Init().GetPlayerCoin());
         PlayerPrefs.path = prefs;
         Assert.Equal(1, GameDataManager.Init().GetPlayerCoin());
@@ -40,8 +43,9 @@ public class OrganTests : InLevel
     {
         Load("level00-1");
         Click("helpx");
+        Engine.Step(12);
         var ui = Organ<GameUI>();
-        Walk("right", 190);
+        Walk("right", 178);
         Engine.Step(60);
         Assert.Equal(11, GameManager.Current_GoldWool);
         Assert.Same(ui.numsprite[2], ui.goldwoolimage.sprite);
@@ -267,7 +271,7 @@ public class OrganTests : InLevel
         Assert.True(Shown("HelpBtn"));
         Click("help");
         Assert.Equal(30, GameDataManager.Init().GetPlayerCoin());
-        Assert.Equal(1, GameDataManager.Init().GetHelpTips("0-4"));
+        Assert.Equal(1, GameDataManager.Init().GetHelpTips("tips0-4"));
         Assert.True(Shown("HelpShow"));
         Engine.Step(200);
         Assert.False(Shown("HelpShow"));
@@ -346,7 +350,7 @@ public class OrganTests : InLevel
         Assert.False(ui.shopbuy_btn.interactable);
         Engine.Step(2);
         Assert.True(ui.shopbuy_btn.interactable);
-        Assert.Equal(0, GameDataManager.Init().GetHelpTips("0-4"));
+        Assert.Equal(0, GameDataManager.Init().GetHelpTips("tips0-4"));
         Assert.False(Shown("HelpShow"));
         Click("shopclose");
         Engine.Step(40);
@@ -365,7 +369,7 @@ public class OrganTests : InLevel
         Engine.Step(30);
         Click("buytips");
         Engine.Step(2);
-        Assert.Equal(1, GameDataManager.Init().GetHelpTips("0-4"));
+        Assert.Equal(1, GameDataManager.Init().GetHelpTips("tips0-4"));
         Assert.True(Shown("HelpShow"));
         Engine.Step(40);
         Assert.Equal(GameState.running, GameManager.gamestate);
