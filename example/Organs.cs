@@ -331,12 +331,12 @@ public static partial class Host
         return go;
     }
 
-    /// <summary>A tiled background behind the game UI that scrolls on its own.</summary>
+    /// <summary>A tiled background behind the game UI that scrolls on its own; the canvas lays out its size once it has its script.</summary>
     static void ScrollingBack()
     {
         GameObject go = new GameObject("ScrollingBack", typeof(RectTransform));
         go.transform.SetParent(GameObject.Find("GameUI").transform, false);
-        ((RectTransform)go.transform).sizeDelta = new Vector2(1920, 1080);
         Add<TiledImage>(go).texture = new Texture2D(240, 240);
+        ((RectTransform)go.transform).sizeDelta = new Vector2(1920, 1080);
     }
 }

@@ -204,6 +204,7 @@ namespace UnityEngine
             Physics2D.UpdateTriggers();
             Send("LateUpdate");
             Renderer.UpdateVisibility();
+            Camera.RenderImage();
             RunCoroutines(typeof(WaitForEndOfFrame));
             foreach (var d in pendingDestroy.Where(d => d.time <= Time.time + 1e-5f).ToList())
             {

@@ -1,7 +1,9 @@
 // Stand-in for the Unity engine (not on this machine): camera, renderers and art assets. They keep
-// their values and draw nothing; renderers tell when they come into and leave the main camera's view.
+// their values and draw nothing; renderers tell when they come into and leave the main camera's view,
+// and the main camera hands its scripts a blank image to filter once a frame (OnRenderImage).
 using System;
 using System.Linq;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -28,6 +30,18 @@ namespace UnityEngine
             Vector3 c = transform.position;
             return new Vector3(((p.x - c.x) / (orthographicSize * aspect) + 1) / 2 * Screen.width,
                                ((p.y - c.y) / orthographicSize + 1) / 2 * Screen.height, p.z - c.z);
+        }
+        internal static void RenderImage()
+        {
+            Camera cam = main;
+            if (cam == null) return;
+            foreach (MonoBehaviour mb in cam.GetComponents<MonoBehaviour>().Where(b => b.enabled && !b.destroyed))
+            {
+                MethodInfo m = Engine.FindMethod(mb.GetType(), "OnRenderImage");
+                if (m == null || m.GetParameters().Length != 2) continue;
+                try { m.Invoke(mb, new object[] { new RenderTexture(), new RenderTexture() }); }
+                catch (TargetInvocationException e) { Debug.LogError(e.InnerException); }
+            }
         }
         internal Rect View()
         {

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (not on this machine): Transform and RectTransform. World values go
-// through the whole parent chain (position, rotation, scale).
+// through the whole parent chain (position, rotation, scale); a new size is told to the object's scripts.
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
@@ -101,7 +101,17 @@ namespace UnityEngine
 
     public class RectTransform : Transform
     {
-        public Vector2 sizeDelta;
+        Vector2 size;
+        public Vector2 sizeDelta
+        {
+            get { return size; }
+            set
+            {
+                if (value == size) return;
+                size = value;
+                foreach (MonoBehaviour mb in gameObject.GetComponents<MonoBehaviour>()) Engine.Call(mb, "OnRectTransformDimensionsChange");
+            }
+        }
         public Vector2 anchoredPosition
         {
             get { return new Vector2(localPosition.x, localPosition.y); }

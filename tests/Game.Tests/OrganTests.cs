@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -308,14 +309,17 @@ public class OrganTests : InLevel
     }
 
     [Fact]
-    public void TheBackgroundScrollsAndTheHotWaveKeepsRunning()
+    public void TheBackgroundTilesToItsSizeAndScrollsAndTheHotWaveFiltersEachFrame()
     {
         Load("level03-2");
         var back = Organ<TiledImage>();
         float x = back.uvRect.x;
         Engine.Step(10);
         Assert.Equal(x + 0.1f, back.uvRect.x, 3);
-        Assert.True(Camera.main.GetComponent<HotWave>().enabled);
+        Assert.Equal((8f, 4.5f), (back.uvRect.width, back.uvRect.height));
+        var hot = Camera.main.GetComponent<HotWave>();
+        Assert.True(hot.enabled);
+        Assert.Same(hot.curShader, ((Material)typeof(HotWave).GetField("curMaterial", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(hot)).shader);
     }
 
     // The rules the organs rest on.
