@@ -256,12 +256,14 @@ namespace UnityEngine
             return methods[(type, name)] = found;
         }
 
-        internal static void Call(Behaviour b, string message)
+        /// <summary>Sends a message: the method takes no parameters, or exactly the args given.</summary>
+        internal static void Call(Behaviour b, string message, params object[] args)
         {
             MethodInfo m = FindMethod(b.GetType(), message);
-            if (m == null || m.GetParameters().Length != 0) return;
+            int n = m == null ? -1 : m.GetParameters().Length;
+            if (n != 0 && n != args.Length) return;
             object result;
-            try { result = m.Invoke(b, null); }
+            try { result = m.Invoke(b, n == 0 ? null : args); }
             catch (TargetInvocationException e) { Debug.LogError(e.InnerException); return; }
             if (result is IEnumerator routine && b is MonoBehaviour mb) Run(mb, routine, null);
         }

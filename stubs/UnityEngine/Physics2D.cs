@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -93,12 +92,7 @@ namespace UnityEngine
         {
             foreach (var (to, other) in new[] { (pair.a, pair.b), (pair.b, pair.a) })
                 foreach (MonoBehaviour mb in to.gameObject.GetComponents<MonoBehaviour>())
-                {
-                    MethodInfo m = Engine.FindMethod(mb.GetType(), message);
-                    if (m == null || mb.destroyed || other.destroyed || !mb.awoken) continue;
-                    try { m.Invoke(mb, m.GetParameters().Length == 0 ? null : new object[] { other }); }
-                    catch (TargetInvocationException e) { Debug.LogError(e.InnerException); }
-                }
+                    if (!mb.destroyed && !other.destroyed && mb.awoken) Engine.Call(mb, message, other);
         }
 
         static Collider2D[] Live(int mask)

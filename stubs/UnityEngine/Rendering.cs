@@ -3,7 +3,6 @@
 // and the main camera hands its scripts a blank image to filter once a frame (OnRenderImage).
 using System;
 using System.Linq;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -36,12 +35,7 @@ namespace UnityEngine
             Camera cam = main;
             if (cam == null) return;
             foreach (MonoBehaviour mb in cam.GetComponents<MonoBehaviour>().Where(b => b.enabled && !b.destroyed))
-            {
-                MethodInfo m = Engine.FindMethod(mb.GetType(), "OnRenderImage");
-                if (m == null || m.GetParameters().Length != 2) continue;
-                try { m.Invoke(mb, new object[] { new RenderTexture(), new RenderTexture() }); }
-                catch (TargetInvocationException e) { Debug.LogError(e.InnerException); }
-            }
+                Engine.Call(mb, "OnRenderImage", new RenderTexture(), new RenderTexture());
         }
         internal Rect View()
         {
