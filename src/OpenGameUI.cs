@@ -101,9 +101,10 @@ public class OpenGameUI : MonoBehaviour
 
     void Update()
     {
-        // GetKey is true on every frame the key is held. exitui stops ExitGame from being
-        // requested again until the exit callback answers with false.
-        if (Input.GetKey(KeyCode.Escape))
+        // GetKeyDown is true only on the frame the key goes down, so a held key closes the shop or
+        // asks to exit once. exitui stops ExitGame from being requested again until the exit
+        // callback answers with false.
+        if (Input.GetKeyDown(KeyCode.Escape))
         {
             if (!exitui)
             {

@@ -129,6 +129,19 @@ public class MenuTests : MenuBase
     }
 
     [Fact]
+    public void HoldingTheBackKeyInTheShopClosesItOnce()
+    {
+        Open("StartScene");
+        var ui = Find<OpenGameUI>();
+        Do("click shop", "wait 60", "hold esc 20", "wait 40", "click shop", "wait 60");
+        Assert.Equal(new[] { "showin", "showout", "showin" }, ui.shopbkui.triggers);
+        Assert.False(ui.group_openscene.blocksRaycasts);
+        Do("tap esc", "wait 60");
+        Assert.False(Application.isQuit);
+        Assert.True(ui.group_openscene.blocksRaycasts);
+    }
+
+    [Fact]
     public void CarouselCentresTappedAndDraggedChaptersAndOpensTheCentredUnlockedOne()
     {
         Data.SetLvLock(3);
