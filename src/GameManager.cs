@@ -18,7 +18,8 @@ public class GameManager : MonoBehaviour
     public static Action<float,float,float> CameraMinYMaxY;
 
     public static Action<int, int, int, Action> HelpUIUpdate;
-    public static Action<Action, Action> SetBuyTipsAction;
+    public delegate void BuyTipsAction(out Action stopaction, out Action beginaction);
+    public static BuyTipsAction SetBuyTipsAction;
 
     public static GameState gamestate;
     public static int winstar;
@@ -334,10 +335,9 @@ public class GameManager : MonoBehaviour
 
 
     /// <summary>
-    /// Assigning the parameters only changes local copies, so the caller's delegates are left
-    /// unchanged.
+    /// Hands the caller the pause and resume actions through its out parameters.
     /// </summary>
-    void _SetBuyTipsAction(Action stopaction, Action beginaction)
+    void _SetBuyTipsAction(out Action stopaction, out Action beginaction)
     {
         stopaction = GameStop;
         beginaction = GameRePlay;

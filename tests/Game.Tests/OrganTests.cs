@@ -364,6 +364,17 @@ public class OrganTests : InLevel
     }
 
     [Fact]
+    public void TheBuyTipsHookHandsOutThePauseAndResume()
+    {
+        Load("level00-5");
+        GameManager.SetBuyTipsAction(out System.Action stop, out System.Action begin);
+        stop();
+        Assert.Equal(GameState.stop, GameManager.gamestate);
+        begin();
+        Assert.Equal(GameState.running, GameManager.gamestate);
+    }
+
+    [Fact]
     public void APaidAnswerInTheShopBuysAndShowsTheTip()
     {
         AndroidJavaObject.PayAnswer = "0";
