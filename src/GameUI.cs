@@ -80,7 +80,7 @@ public class GameUI : MonoBehaviour
 
         if (Application.platform == RuntimePlatform.Android)
         {
-            if (Input.GetKeyDown(KeyCode.Menu))
+            if (Input.GetKeyDown(KeyCode.Menu) && GameManager.gamestate == GameState.running)
             {
                 StopGameEvent();
                 if (stopgame != null)
