@@ -669,6 +669,7 @@ public class GameUI : MonoBehaviour
             helpaction = callback;
             StopCoroutine("HelpBtnAnimShowOut");
             StartCoroutine("HelpBtnAnimShowIn");
+            StopCoroutine("HelpAnim");
             StartCoroutine("HelpAnim");
         }
         else if (canbuy == 0)
