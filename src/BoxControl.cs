@@ -192,6 +192,7 @@ public class BoxControl : MonoBehaviour, ICheckMove, OrganClampInterface, OrganC
 						woolicheckmove.Move(dir, 2.5f * Time.deltaTime);
 						return true;
 					}
+					return false;
 				} else return false;
 			}
 		}

@@ -240,6 +240,22 @@ public class LevelTests : InLevel
     }
 
     [Fact]
+    public void ABoxStopsAtPutDownWoolThatAWallHolds()
+    {
+        Load();
+        Host.Wall("Stop", 6, 0, 1, 1);
+        Land();
+        Walk("right", 40);
+        Spin(true, "right");
+        Click("down");
+        Engine.Step(30);
+        Walk("left", 60);
+        GameObject box = Host.Box("Box", 4, 0);
+        Walk("right", 60);
+        Assert.Equal(4, box.transform.position.x);
+    }
+
+    [Fact]
     public void KeysInTheEditorReachTheSameActionsAsTheButtons()
     {
         Application.platform = RuntimePlatform.LinuxEditor;
