@@ -42,9 +42,9 @@ public class OrganClamp : BaseOrginItem, SwitchInterface
 	int switchcount;
 	public bool IsOrStart { get { return isorstart; } set { isorstart = value; } }
 	bool onetime;
-	public bool OneTime { get { return onetime; } set { onetime = false; } }
+	public bool OneTime { get { return onetime; } set { onetime = value; } }
 	bool isopen;
-	public bool IsOpen { get { return isopen; } set { isopen = true; } }
+	public bool IsOpen { get { return isopen; } set { isopen = value; } }
 	Transform clamp_tran;
 	Transform clamp_line;
 	Transform roll_father;

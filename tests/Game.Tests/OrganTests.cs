@@ -225,6 +225,17 @@ public class OrganTests : InLevel
     }
 
     [Fact]
+    public void AOneTimeClampGoesOnWhenItsSwitchIsLeft()
+    {
+        Load("level03-4");
+        Organ<OrganClamp>().OneTime = true;
+        Walk("right", 80);
+        Walk("left", 30);
+        Engine.Step(700);
+        Assert.Equal(new Vector3(10, 0, 0), GameObject.Find("Box").transform.position);
+    }
+
+    [Fact]
     public void ABoxWallStopsABoxOnlyWhileWoolIsSpun()
     {
         Load("level02-1");
