@@ -156,6 +156,7 @@ public class OrganSpikes : BaseOrginItem , SwitchInterface
     }
 
 	private void Update() {
+	    if(stopgame) return;
 	    // The strip runs from local y 0.5 to 0.55 and x -0.4 to 0.4, which is the top edge of a
 	    // unit-sized sprite.
 	    Vector3 start = spikes_tran.TransformPoint(-0.4f, 0.5f, 0);

@@ -145,6 +145,18 @@ public class OrganTests : InLevel
     }
 
     [Fact]
+    public void PausedSpikesHurtOnlyOnceTheGameResumes()
+    {
+        Load("level00-4");
+        Click("stop");
+        Player.transform.position = new Vector3(3, 1, 0);
+        Engine.Step(40);
+        Assert.Equal(PlayerState.idle, State);
+        Click("replay");
+        Assert.Equal(PlayerState.dead, State);
+    }
+
+    [Fact]
     public void TheSuckerHoldsThePlayerAndLetsGoWhenWoolSwitchesItOff()
     {
         Load("level01-2");
