@@ -157,8 +157,9 @@ public class OrganWindWall : BaseOrginItem, SwitchInterface {
 									bool isnoworgan=obj_parent[j].GetComponents<Component>().OfType<OrganWindWallInterface>().FirstOrDefault().OutToWindWall(gameObject);
 									if(isnoworgan)
 									{
-										// Only inwindobj shrinks here, obj_parent is not, so the
-										// two lists can stop matching index for index after this.
+										// Both lists shrink at j, so they keep matching index for
+										// index.
+										obj_parent.RemoveAt(j);
 										inwindobj.Remove(listinter[i]);
 									}
 									else

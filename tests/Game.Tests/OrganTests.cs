@@ -200,6 +200,20 @@ public class OrganTests : InLevel
     }
 
     [Fact]
+    public void WoolPutDownWhileOnlyPartOfItIsInTheWindLetsNewWoolIn()
+    {
+        Load("level01-3");
+        Walk("right", 80);
+        Spin(true, "up", "up");
+        Walk("right", 60);
+        Engine.Step(20);
+        Click("down");
+        Engine.Step(120);
+        Spin(true, "up");
+        Assert.Equal(PlayerState.inwind, State);
+    }
+
+    [Fact]
     public void TheCrusherClosingOnThePlayerKillsIt()
     {
         Load("level01-4");
