@@ -79,15 +79,17 @@ public class OrganSwitch : BaseOrginItem {
                 switchanim.SetBool("btndown", true);
                 switchenable = true;
                 for (int i = 0; i < link_gameobject.Count; i++) {
+                    if (linkobj[i] == null) continue;
                     linkobj[i].SwitchEnter(gameObject);
                 }
             }
         }
         else {
-            if (switchenable) {
+            if (switchenable && !isonetime) {
                 switchanim.SetBool("btndown", false);
                 switchenable = false;
                 for (int i = 0; i < link_gameobject.Count; i++) {
+                    if (linkobj[i] == null) continue;
                     linkobj[i].SwitchExit(gameObject);
                 }
             }

@@ -100,6 +100,20 @@ public class OrganTests : InLevel
     }
 
     [Fact]
+    public void ASwitchAlsoLinkedToAPlainObjectStillOpensItsDoor()
+    {
+        Load("level00-2");
+        GameObject pad = Host.Make("OrganSwitch", null, 3, 0);
+        pad.SetActive(false);
+        Host.Add<Animator>(Host.Make("Button", pad.transform, 0, -0.4f));
+        Host.Add<OrganSwitch>(pad).Link_GameObject.AddRange(new[] { new GameObject("Sign"), Organ<OrganDoor>().gameObject });
+        pad.SetActive(true);
+        Walk("right", 70);
+        Engine.Step(30);
+        Assert.True(Organ<OrganDoor>().IsOpen);
+    }
+
+    [Fact]
     public void WoolOnBothLinkedPadsOpensTheirDoor()
     {
         Load("level02-2");
