@@ -167,6 +167,7 @@ public class OrganGhostSleep : MonoBehaviour
 	// 通关的时候女鬼表面淡隐
 	void EndGame ()
 	{
+		StopAllCoroutines ();
 		StartCoroutine (ToStealth (true));
 	}
 }

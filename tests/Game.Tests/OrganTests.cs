@@ -360,6 +360,19 @@ public class OrganTests : InLevel
     }
 
     [Fact]
+    public void TheGhostStaysGoneOnceTheLevelHasEnded()
+    {
+        Random.InitState(1); // its first wait to be born is shorter than the ending
+        Engine.LoadScene("level03-1");
+        Engine.Step(2);
+        var ghost = Organ<OrganGhostSleep>();
+        Organ<GameManager>().GameEnd();
+        Engine.Step(6 * 60);
+        Assert.Equal(new Vector3(10, 3, 0), ghost.transform.position);
+        Assert.Equal(0, ghost.ghostsleep.color.a);
+    }
+
+    [Fact]
     public void TheBackgroundTilesToItsSizeAndScrollsAndTheHotWaveFiltersEachFrame()
     {
         Load("level03-2");
