@@ -96,6 +96,7 @@ public class OrganLaser : BaseOrginItem,SwitchInterface {
 
 	void Update ()
 	{
+		if(stopgame) return;
 		if(isopen){
 			laser_light_startpoint.gameObject.SetActive(true);
 			laser_light_beam.gameObject.SetActive(true);

@@ -171,6 +171,7 @@ public class OrganSucker : BaseOrginItem , SwitchInterface
     }
 
 	private void Update() {
+	    if(stopgame) return;
 	    OrganChuckInterface opchuck = null;
 	if(isopen) {
 	    for( int i = 0; i < 4; i++) {
