@@ -272,8 +272,8 @@ public class OrganCameraSet : BaseOrginItem
         Gizmos.color = Color.blue;
         // Recomputed here so the editor shows current width and height; Awake's bounds are fixed
         // at start and don't follow the object if it moves.
-        leftup = new Vector3(transform.position.x - width * 0.2f, transform.position.y + height * 0.5f, 0);
-        rightdown = new Vector3(transform.position.x + width * 0.2f, transform.position.y - height * 0.5f, 0);
+        Vector3 leftup = new Vector3(transform.position.x - width * 0.2f, transform.position.y + height * 0.5f, 0);
+        Vector3 rightdown = new Vector3(transform.position.x + width * 0.2f, transform.position.y - height * 0.5f, 0);
 
         Gizmos.DrawLine(leftup, new Vector3(rightdown.x, leftup.y, 0));
         Gizmos.DrawLine(leftup, new Vector3(leftup.x, rightdown.y, 0));
