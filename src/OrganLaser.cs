@@ -117,7 +117,7 @@ public class OrganLaser : BaseOrginItem,SwitchInterface {
 				}
 			} else {
 				laser_light_endpoint.position = new Vector3(999,999,0);
-				laser_light_beam.localScale = new Vector2 (1, laser_long+0.5f);
+				laser_light_beam.localScale = new Vector2 (1, laser_long*2);
 			}
 		}else{
 			laser_light_startpoint.gameObject.SetActive(false);
