@@ -100,6 +100,20 @@ public class OrganTests : InLevel
     }
 
     [Fact]
+    public void ASwitchAlsoLinkedToAPlainObjectStillOpensItsDoor()
+    {
+        Load("level00-2");
+        GameObject pad = Host.Make("OrganSwitch", null, 3, 0);
+        pad.SetActive(false);
+        Host.Add<Animator>(Host.Make("Button", pad.transform, 0, -0.4f));
+        Host.Add<OrganSwitch>(pad).Link_GameObject.AddRange(new[] { new GameObject("Sign"), Organ<OrganDoor>().gameObject });
+        pad.SetActive(true);
+        Walk("right", 70);
+        Engine.Step(30);
+        Assert.True(Organ<OrganDoor>().IsOpen);
+    }
+
+    [Fact]
     public void WoolOnBothLinkedPadsOpensTheirDoor()
     {
         Load("level02-2");
@@ -142,6 +156,18 @@ public class OrganTests : InLevel
         Walk("right", 40);
         Assert.Equal(PlayerState.dead, State);
         Assert.Equal(1, At.y);
+    }
+
+    [Fact]
+    public void PausedSpikesHurtOnlyOnceTheGameResumes()
+    {
+        Load("level00-4");
+        Click("stop");
+        Player.transform.position = new Vector3(3, 1, 0);
+        Engine.Step(40);
+        Assert.Equal(PlayerState.idle, State);
+        Click("replay");
+        Assert.Equal(PlayerState.dead, State);
     }
 
     [Fact]
@@ -188,6 +214,20 @@ public class OrganTests : InLevel
     }
 
     [Fact]
+    public void WoolPutDownWhileOnlyPartOfItIsInTheWindLetsNewWoolIn()
+    {
+        Load("level01-3");
+        Walk("right", 80);
+        Spin(true, "up", "up");
+        Walk("right", 60);
+        Engine.Step(20);
+        Click("down");
+        Engine.Step(120);
+        Spin(true, "up");
+        Assert.Equal(PlayerState.inwind, State);
+    }
+
+    [Fact]
     public void TheCrusherClosingOnThePlayerKillsIt()
     {
         Load("level01-4");
@@ -222,6 +262,17 @@ public class OrganTests : InLevel
         Walk("right", 60 + 50);
         Engine.Step(900);
         Assert.Equal(new Vector3(10, 0, 0), box.position);
+    }
+
+    [Fact]
+    public void AOneTimeClampGoesOnWhenItsSwitchIsLeft()
+    {
+        Load("level03-4");
+        Organ<OrganClamp>().OneTime = true;
+        Walk("right", 80);
+        Walk("left", 30);
+        Engine.Step(700);
+        Assert.Equal(new Vector3(10, 0, 0), GameObject.Find("Box").transform.position);
     }
 
     [Fact]
@@ -306,6 +357,19 @@ public class OrganTests : InLevel
         Engine.Step(6 * 60);
         Assert.NotEqual(start, ghost.transform.position);
         Assert.True(ghost.ghostsleep.color.a > 0);
+    }
+
+    [Fact]
+    public void TheGhostStaysGoneOnceTheLevelHasEnded()
+    {
+        Random.InitState(1); // its first wait to be born is shorter than the ending
+        Engine.LoadScene("level03-1");
+        Engine.Step(2);
+        var ghost = Organ<OrganGhostSleep>();
+        Organ<GameManager>().GameEnd();
+        Engine.Step(6 * 60);
+        Assert.Equal(new Vector3(10, 3, 0), ghost.transform.position);
+        Assert.Equal(0, ghost.ghostsleep.color.a);
     }
 
     [Fact]
