@@ -646,6 +646,8 @@ public class PlayerInterface : MonoBehaviour
             lerp += 0.1f;
             yield return null;
         }
+        // A hazard met on the way leaves the player dead.
+        if (playerstatecontrol.playerstate == PlayerState.dead) yield break;
         playerstatecontrol.playerstate = PlayerState.sucking;
     }
     #endregion
@@ -672,6 +674,8 @@ public class PlayerInterface : MonoBehaviour
             lerp += 0.1f;
             yield return null;
         }
+        // A hazard met on the way leaves the player dead, not caught.
+        if (playerstatecontrol.playerstate == PlayerState.dead) yield break;
         // Parenting after the slide makes the player follow a moving clamp until OutClamp clears
         // it.
         transform.parent = parent.transform;

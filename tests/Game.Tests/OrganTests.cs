@@ -214,6 +214,20 @@ public class OrganTests : InLevel
         Assert.Equal(new Vector3(10, 0, 0), At);
     }
 
+    [Theory]
+    [InlineData("level01-2")]
+    [InlineData("level01-5")]
+    public void AHazardWhileTheSuckerOrClampPullsThePlayerInKillsForGood(string level)
+    {
+        Load(level);
+        Host.Buttons["right"].down();
+        for (int i = 0; i < 300 && State != PlayerState.cantcontrol; i++) Engine.Step();
+        Host.Buttons["right"].up();
+        Player.GetComponent<PlayerInterface>().SpikesHit(null);
+        Engine.Step(20);
+        Assert.Equal(PlayerState.dead, State);
+    }
+
     [Fact]
     public void TheSwitchedClampTakesTheBoxUnderItToTheRailsEnd()
     {
