@@ -437,11 +437,14 @@ public class PlayerInterface : MonoBehaviour
     /// </summary>
     public bool OutToWindWall(GameObject windwall)
     {
-        if (playerstatecontrol.playerstate != PlayerState.cantcontrol&& playerstatecontrol.playerstate==PlayerState.inwind)
+        if (playerstatecontrol.playerstate != PlayerState.cantcontrol&& playerdata.inwindcount>0)
         {
+            // The count drops in any state, so a piece that leaves while clamped, sucked or dead
+            // is not counted later.
             playerdata.inwindcount--;
-            // Only the last wall to be left resets velocity and returns to idle.
-            if (playerdata.inwindcount == 0)
+            // Only the last wall to be left resets velocity and returns to idle, and only from the
+            // wind state.
+            if (playerdata.inwindcount == 0 && playerstatecontrol.playerstate == PlayerState.inwind)
             {
                 playerdata.windvelocity = Vector2.zero;
                 playerstatecontrol.playerstate = PlayerState.idle;

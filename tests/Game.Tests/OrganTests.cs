@@ -188,6 +188,26 @@ public class OrganTests : InLevel
     }
 
     [Fact]
+    public void WoolThatLeftTheWindWhileTheSuckerHeldThePlayerIsLiftedAgainOnReturn()
+    {
+        Load("level01-3");
+        Walk("right", 80);
+        Spin(true, "up");
+        Walk("right", 60);
+        Assert.Equal(PlayerState.inwind, State);
+        var player = Player.GetComponent<PlayerInterface>();
+        GameObject cup = Host.Make("OrganSucker", null, 12, 2);
+        Assert.True(player.InToChuck(cup, Player, new Vector3(11, 2, 0), 0));
+        Engine.Step(30);
+        Assert.Equal(PlayerState.sucking, State);
+        Assert.True(player.OutToChuck(cup, Player, 0));
+        Engine.Step(60);
+        Walk("left", 60);
+        Assert.Equal(PlayerState.inwind, State);
+        Assert.Equal(1, Data.inwindcount);
+    }
+
+    [Fact]
     public void TheCrusherClosingOnThePlayerKillsIt()
     {
         Load("level01-4");
