@@ -100,11 +100,13 @@ public class PlayerNormalControl : MonoBehaviour,ICheckMove
     }
 
     /// <summary>
-    /// OnEnable runs first, while stopgame is still true, and only then is the game unpaused.
+    /// OnEnable runs first, while stopgame is still true, and only then is the game unpaused. It is
+    /// skipped while the wool-creation control holds the player, so the two never run at once.
     /// </summary>
     void GamePlayEvent()
     {
-        OnEnable();
+        if (!playercreatwoolcontrol.enabled)
+            OnEnable();
         stopgame = false;
     }
 

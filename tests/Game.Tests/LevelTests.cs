@@ -276,6 +276,26 @@ public class LevelTests : InLevel
     }
 
     [Fact]
+    public void SpinModeTakenWhilePausedKeepsThePlayerAfterReplayUntilLetGo()
+    {
+        Application.platform = RuntimePlatform.LinuxEditor;
+        Load();
+        Land();
+        var normal = Player.GetComponent<PlayerNormalControl>();
+        var spin = Player.GetComponent<PlayerCreatWoolControl>();
+        Click("stop");
+        // Asleep after 8 s of pause, the player has its keys bound again, so Space takes spin mode.
+        Engine.Step(8 * 60 + 5);
+        Input.Press(KeyCode.Space); Engine.Step(3);
+        Assert.True(spin.enabled);
+        Click("replay");
+        Assert.False(normal.enabled);
+        Input.Release(KeyCode.Space); Engine.Step(2);
+        Assert.True(normal.enabled);
+        Assert.False(spin.enabled);
+    }
+
+    [Fact]
     public void StarsAreOneForTheWinOneForKeepingInBudgetOneForAllGoldWoolAndOnlyTheGainIsAdded()
     {
         var data = GameDataManager.Init();
