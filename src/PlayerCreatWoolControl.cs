@@ -628,6 +628,7 @@ public class PlayerCreatWoolControl : MonoBehaviour
             hitwall = CheckWall(ref checkwall, ref mask);
             if (hitwall != null)
             {
+                extent = 0;
                 if (hitwall.CompareTag("Player"))
                 {
                     if (playerstatecontrol.playerstate == PlayerState.clampcatch || playerstatecontrol.playerstate == PlayerState.sucking)

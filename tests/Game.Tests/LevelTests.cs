@@ -173,6 +173,24 @@ public class LevelTests : InLevel
     }
 
     [Fact]
+    public void AChainWithRoomBehindRecoilsFromAWallThoughAnEarlierSegmentHasAFreeBoxBehindIt()
+    {
+        Load();
+        Land();
+        Spin(false, "up", "up");
+        float x = At.x;
+        Host.Wall("Front", x - 1.4f, 2, 1, 1);
+        Host.Wall("Back", x + 1.8f, 2, 1, 1);
+        Host.Wall("Under", x + 1.8f, 0, 1, 1);
+        Host.Box("Box", x + 1.8f, 1);
+        Engine.Step();
+        Click("left");
+        Engine.Step(10);
+        Assert.Equal(3, Data.wools.Count);
+        Assert.Equal(x + 0.6f, At.x, 3);
+    }
+
+    [Fact]
     public void ThrownWoolArcsAndLandsAndPutDownWoolFallsWhenLeft()
     {
         Load();
