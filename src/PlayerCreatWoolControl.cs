@@ -375,7 +375,7 @@ public class PlayerCreatWoolControl : MonoBehaviour
                 }
                 else
                 {
-                    return;
+                    continue;
                 }
             }
             Vector2 centerup = new Vector2(player_tran.position.x + ydir * 0.8f, player_tran.position.y - 0.4f);
