@@ -641,14 +641,15 @@ public class PlayerInterface : MonoBehaviour
         dir *= Vector3.Distance(chuckingobj.transform.position, center);
         Vector3 movepos = transform.position + dir;
         float lerp = 0;
-        // The lerp factor rises by 0.1 per frame, so the slide ends after at most 11 frames; at
-        // lerp 1 the position is set to the target.
+        // The lerp factor rises by 0.1 per frame, so the slide ends after at most 10 frames; the
+        // summed steps stop just short of 1, so the position is then set to the target.
         while (lerp <= 1 && transform.position != movepos)
         {
             transform.position = Vector3.Lerp(transform.position, movepos, lerp);
             lerp += 0.1f;
             yield return null;
         }
+        transform.position = movepos;
         // A hazard met on the way leaves the player dead.
         if (playerstatecontrol.playerstate == PlayerState.dead) yield break;
         playerstatecontrol.playerstate = PlayerState.sucking;
