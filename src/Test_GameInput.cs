@@ -48,8 +48,8 @@ public class Test_GameInput : MonoBehaviour {
         if(!enable || Application.platform == RuntimePlatform.Android)
         { return ; }
 
-        // Only one key-up among A, W, S and D is handled per frame, in that order, so a second
-        // release in the same frame is lost.
+        // Every key-up among A, W, S and D is handled, in that order, so two released in the same
+        // frame are both reported.
         if ( Input.GetKeyUp(KeyCode.A) )
         { 
             if(inputup_a != null)
@@ -57,21 +57,21 @@ public class Test_GameInput : MonoBehaviour {
             if(help_inputup_a != null)
             { help_inputup_a(); }
         }
-        else if(Input.GetKeyUp(KeyCode.W))
+        if(Input.GetKeyUp(KeyCode.W))
         {
             if(inputup_w != null)
             { inputup_w(); }
             if(help_inputup_w != null)
             { help_inputup_w(); }
         }
-        else if (Input.GetKeyUp(KeyCode.S))
+        if (Input.GetKeyUp(KeyCode.S))
         {
             if(inputup_s != null)
             { inputup_s(); }
             if(help_inputup_s != null)
             { help_inputup_s(); }
         }
-        else if (Input.GetKeyUp(KeyCode.D) )
+        if (Input.GetKeyUp(KeyCode.D) )
         {
             if(inputup_d != null)
             { inputup_d(); }
