@@ -33,10 +33,11 @@ public class WoolCollider : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// my_tran is set only in Awake, so in edit mode before Awake this dereferences null.
+	/// my_tran is set here as well, since in edit mode Awake has not run yet.
 	/// </summary>
 	void OnDrawGizmos()
 	{
+		my_tran = transform;
 		Gizmos.color = Color.red;
 		// The gizmo boxes (x ±0.3 to ±0.44, y -0.46 to -0.58) do not match the probe area queried
 		// in Update.
