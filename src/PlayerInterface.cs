@@ -437,11 +437,14 @@ public class PlayerInterface : MonoBehaviour
     /// </summary>
     public bool OutToWindWall(GameObject windwall)
     {
-        if (playerstatecontrol.playerstate != PlayerState.cantcontrol&& playerstatecontrol.playerstate==PlayerState.inwind)
+        if (playerstatecontrol.playerstate != PlayerState.cantcontrol&& playerdata.inwindcount>0)
         {
+            // The count drops in any state, so a piece that leaves while clamped, sucked or dead
+            // is not counted later.
             playerdata.inwindcount--;
-            // Only the last wall to be left resets velocity and returns to idle.
-            if (playerdata.inwindcount == 0)
+            // Only the last wall to be left resets velocity and returns to idle, and only from the
+            // wind state.
+            if (playerdata.inwindcount == 0 && playerstatecontrol.playerstate == PlayerState.inwind)
             {
                 playerdata.windvelocity = Vector2.zero;
                 playerstatecontrol.playerstate = PlayerState.idle;
@@ -638,14 +641,17 @@ public class PlayerInterface : MonoBehaviour
         dir *= Vector3.Distance(chuckingobj.transform.position, center);
         Vector3 movepos = transform.position + dir;
         float lerp = 0;
-        // The lerp factor rises by 0.1 per frame, so the slide ends after at most 11 frames; at
-        // lerp 1 the position is set to the target.
+        // The lerp factor rises by 0.1 per frame, so the slide ends after at most 10 frames; the
+        // summed steps stop just short of 1, so the position is then set to the target.
         while (lerp <= 1 && transform.position != movepos)
         {
             transform.position = Vector3.Lerp(transform.position, movepos, lerp);
             lerp += 0.1f;
             yield return null;
         }
+        transform.position = movepos;
+        // A hazard met on the way leaves the player dead.
+        if (playerstatecontrol.playerstate == PlayerState.dead) yield break;
         playerstatecontrol.playerstate = PlayerState.sucking;
     }
     #endregion
@@ -672,6 +678,8 @@ public class PlayerInterface : MonoBehaviour
             lerp += 0.1f;
             yield return null;
         }
+        // A hazard met on the way leaves the player dead, not caught.
+        if (playerstatecontrol.playerstate == PlayerState.dead) yield break;
         // Parenting after the slide makes the player follow a moving clamp until OutClamp clears
         // it.
         transform.parent = parent.transform;

@@ -173,6 +173,24 @@ public class LevelTests : InLevel
     }
 
     [Fact]
+    public void AChainWithRoomBehindRecoilsFromAWallThoughAnEarlierSegmentHasAFreeBoxBehindIt()
+    {
+        Load();
+        Land();
+        Spin(false, "up", "up");
+        float x = At.x;
+        Host.Wall("Front", x - 1.4f, 2, 1, 1);
+        Host.Wall("Back", x + 1.8f, 2, 1, 1);
+        Host.Wall("Under", x + 1.8f, 0, 1, 1);
+        Host.Box("Box", x + 1.8f, 1);
+        Engine.Step();
+        Click("left");
+        Engine.Step(10);
+        Assert.Equal(3, Data.wools.Count);
+        Assert.Equal(x + 0.6f, At.x, 3);
+    }
+
+    [Fact]
     public void ThrownWoolArcsAndLandsAndPutDownWoolFallsWhenLeft()
     {
         Load();
@@ -289,6 +307,26 @@ public class LevelTests : InLevel
         Click("replay");
         Release("A");
         Assert.Equal(4, GameManager.Current_LvCanBorn);
+    }
+
+    [Fact]
+    public void SpinModeTakenWhilePausedKeepsThePlayerAfterReplayUntilLetGo()
+    {
+        Application.platform = RuntimePlatform.LinuxEditor;
+        Load();
+        Land();
+        var normal = Player.GetComponent<PlayerNormalControl>();
+        var spin = Player.GetComponent<PlayerCreatWoolControl>();
+        Click("stop");
+        // Asleep after 8 s of pause, the player has its keys bound again, so Space takes spin mode.
+        Engine.Step(8 * 60 + 5);
+        Input.Press(KeyCode.Space); Engine.Step(3);
+        Assert.True(spin.enabled);
+        Click("replay");
+        Assert.False(normal.enabled);
+        Input.Release(KeyCode.Space); Engine.Step(2);
+        Assert.True(normal.enabled);
+        Assert.False(spin.enabled);
     }
 
     [Fact]
