@@ -39,7 +39,7 @@ public class BoxControl : MonoBehaviour, ICheckMove, OrganClampInterface, OrganC
 
 	private void Start() {
 		playerinterface = GameObject.FindGameObjectWithTag("Player").GetComponent<PlayerInterface>();
-		playerinterface.event_movetowool.Add(new Action(MoveToWool));
+		playerinterface.event_movetowool.Add(MoveToWool);
 	}
 
 	private void Update() {
@@ -424,7 +424,7 @@ public class BoxControl : MonoBehaviour, ICheckMove, OrganClampInterface, OrganC
 
 	public void DeadLineHit(GameObject hitobj) {
 		// Delegates compare equal by target and method, so this removes the one added in Start.
-		playerinterface.event_movetowool.Remove(new Action(MoveToWool));
+		playerinterface.event_movetowool.Remove(MoveToWool);
 		Destroy(gameObject);
 	}
 

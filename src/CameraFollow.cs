@@ -36,14 +36,14 @@ public class CameraFollow : MonoBehaviour {
 	private bool istopos;
 
 	private void Awake() {
-		GameManager.ChangeCameraFollow = new Action<Transform>(ChangeFollowObj);
-		GameManager.ChangeCameraSize = new Action<float, float>(ChangeSize);
-		GameManager.CameraMinYMaxY = new Action<float, float, float>(ChangeMinYMaxY);
-		GameManager.CameraXOffset = new Action<float>(SetCameraXOffset);
-		GameManager.event_win.Add(new Action(GameWin));
-		GameManager.event_begin.Add(new Action(GameBeginEvent));
-		GameManager.event_staranim.Add(new Action(GameEndAnim));
-		GameManager.event_end.Add(new Action(GameEnd));
+		GameManager.ChangeCameraFollow = ChangeFollowObj;
+		GameManager.ChangeCameraSize = ChangeSize;
+		GameManager.CameraMinYMaxY = ChangeMinYMaxY;
+		GameManager.CameraXOffset = SetCameraXOffset;
+		GameManager.event_win.Add(GameWin);
+		GameManager.event_begin.Add(GameBeginEvent);
+		GameManager.event_staranim.Add(GameEndAnim);
+		GameManager.event_end.Add(GameEnd);
 
 		endanim = GameObject.FindGameObjectWithTag("Animtion").GetComponent<Animator>();
 		animcamera = endanim.transform.FindChild("Main Camera");
@@ -54,8 +54,8 @@ public class CameraFollow : MonoBehaviour {
 
 	private void Start() {
 		PlayerInterface player = GameObject.FindGameObjectWithTag("Player").GetComponent<PlayerInterface>();
-		player.event_begincreatwool.Add(new Action(ChangeCreatMode));
-		player.event_endcreatwool.Add(new Action(OutCreatMode));
+		player.event_begincreatwool.Add(ChangeCreatMode);
+		player.event_endcreatwool.Add(OutCreatMode);
 		_camera.position = new Vector3(player.transform.position.x, player.transform.position.y + 0.5f, _camera.position.z);
 	}
 

@@ -84,7 +84,7 @@ public class OrganDoor : BaseOrginItem ,SwitchInterface
 		
 		stopgame = false;
 		currentswitchenter = 0;
-		mask = (LayerMask)(1 << 9 | 1 << 10);
+		mask = 1 << 9 | 1 << 10;
 		door_trans = transform.FindChild ("Door");
 		chilun1 = transform.FindChild ("Chilun1");
 		chilun2 = transform.FindChild ("Chilun2");

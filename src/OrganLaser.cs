@@ -70,7 +70,7 @@ public class OrganLaser : BaseOrginItem,SwitchInterface {
 		
 		stopgame=false;
 		currentswitchenter = 0;
-		mask = (LayerMask)(1 << 8 | 1 << 9 | 1 << 10 | 1 << 12);
+		mask = 1 << 8 | 1 << 9 | 1 << 10 | 1 << 12;
 		laser_light_startpoint = transform.FindChild ("LaserHead/Laser_LightPoint");
 		laser_light_endpoint = transform.FindChild ("Laser_LightEndPoint");
 		laser_light_beam = transform.FindChild ("Laser_Light_Beam");

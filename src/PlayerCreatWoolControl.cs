@@ -334,7 +334,7 @@ public class PlayerCreatWoolControl : MonoBehaviour
     //计算碰撞体边缘点
     Vector2 GetWallColliderDirPoint(Vector2 dir, ref Collider2D wallcollider)
     {
-        Vector2 size = (Vector2)wallcollider.bounds.size*0.5f;
+        Vector2 size = wallcollider.bounds.size*0.5f;
         // Returns the edge point of the collider's bounds on the dir side, measured from the
         // transform's position.
         return new Vector2(wallcollider.transform.position.x, wallcollider.transform.position.y) + new Vector2(size.x*dir.x,size.y*dir.y);
@@ -551,7 +551,7 @@ public class PlayerCreatWoolControl : MonoBehaviour
                 {
                     // The new segment sits half a cell before the wall face. The player is moved
                     // back so the chain makes room.
-                    bornpos[pos] = (Vector2)concactpoint - dir * 0.5f;
+                    bornpos[pos] = concactpoint - dir * 0.5f;
                     Vector2 poss = concactpoint - dir * 1.5f - new Vector2(beforecreatwool.position.x, beforecreatwool.position.y);
                     backdir[pos] = new Vector3(poss.x, poss.y, beforecreatwool.position.z);
                     return true;

@@ -1036,7 +1036,7 @@ public class PlayerNormalControl : MonoBehaviour,ICheckMove
                 }
                 // The arc stops early at any blocked step, or when woolsout is empty, which would
                 // leave woolsout[0] unreadable.
-                if (woolbox.CheckCanMove(new Vector3((int)-dir, 0, 0), gameObject.GetInstanceID()) && woolbox.CheckCanThrow() && playerdata.woolsout.Count > 0)
+                if (woolbox.CheckCanMove(new Vector3(-dir, 0, 0), gameObject.GetInstanceID()) && woolbox.CheckCanThrow() && playerdata.woolsout.Count > 0)
                 {
                     // If the outer wool's x direction equals dir, the block only rises and does
                     // not drift sideways.

@@ -37,7 +37,7 @@ public class WoolControl : MonoBehaviour , ICheckMove , OrganClampInterface , Or
 		allobj = new List<BoxCollider2D>();
         // Includes a collider on this object itself if present; every check below must pass for
         // all cells.
-        allobj = transform.GetComponentsInChildren<BoxCollider2D>().ToList<BoxCollider2D>();
+        allobj = transform.GetComponentsInChildren<BoxCollider2D>().ToList();
         audio.playOnAwake = false;
         beforefly = false;
         wooldownground = Resources.Load("Audio/0011") as AudioClip;
@@ -270,7 +270,7 @@ public class WoolControl : MonoBehaviour , ICheckMove , OrganClampInterface , Or
                     if (boxcollider == null || boxcollider != hitobj)
                     {
                         boxcollider = hitobj;
-                        boxicheckmove = boxcollider.transform.GetComponentsInParent<Component>().OfType<ICheckMove>().FirstOrDefault<ICheckMove>();
+                        boxicheckmove = boxcollider.transform.GetComponentsInParent<Component>().OfType<ICheckMove>().FirstOrDefault();
                     }
 
                     if (boxicheckmove != null)
