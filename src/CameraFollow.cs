@@ -197,12 +197,10 @@ public class CameraFollow : MonoBehaviour {
 			if(followobj != null) {
 				movepos= followobj.TransformPoint(new Vector3(x_offset,0,0));
 				movepos = new Vector3(Mathf.Clamp(movepos.x, left, right),Mathf.Clamp(movepos.y, down, up),_camera.position.z);
-				float toy = 0;
-				float tox = 0;
 				// y follows changecurve from its starting value, while x keeps easing as in
 				// Update.
-				toy = Mathf.Lerp(y, movepos.y, changecurve.Evaluate(lerp));
-				tox = Mathf.Lerp(_camera.position.x, movepos.x, Time.deltaTime * this.speed);
+				float toy = Mathf.Lerp(y, movepos.y, changecurve.Evaluate(lerp));
+				float tox = Mathf.Lerp(_camera.position.x, movepos.x, Time.deltaTime * this.speed);
 				_camera.position = new Vector3(tox,toy,_camera.position.z);
 			}
 			lerp+=speed;

@@ -138,8 +138,7 @@ public class OrganClamp : BaseOrginItem, SwitchInterface
 		// ClampOut, neither opens the claw nor pauses detection.
 		if (catchobj != null && oi != null)
 		{
-			var outret = oi.OutClamp(this.gameObject, catchobj.gameObject);
-			if (outret)
+			if (oi.OutClamp(this.gameObject, catchobj.gameObject))
 			{
 				oi.event_clampout = null;
 				catchobj = null;
@@ -152,8 +151,7 @@ public class OrganClamp : BaseOrginItem, SwitchInterface
 	{
 		if (catchobj != null && oi != null)
 		{
-			var outret = oi.OutClamp(this.gameObject, catchobj.gameObject);
-			if (outret)
+			if (oi.OutClamp(this.gameObject, catchobj.gameObject))
 			{
 				oi.event_clampout = null;
 				catchobj = null;
@@ -222,8 +220,7 @@ public class OrganClamp : BaseOrginItem, SwitchInterface
 		{
 			if (catchobj == null)
 			{
-				var canret = CheckObjCanCatch(checkobj.transform);
-				if (!canret)
+				if (!CheckObjCanCatch(checkobj.transform))
 				{
 					catchfalse();
 					return;
@@ -235,26 +232,22 @@ public class OrganClamp : BaseOrginItem, SwitchInterface
 				oi = checkobj.transform.GetComponentsInParent<Component>().OfType<OrganClampInterface>().FirstOrDefault();
 				if (oi != null)
 				{
-					var inret = oi.InClamp(gameObject, checkobj.gameObject);
-					if (inret)
+					if (oi.InClamp(gameObject, checkobj.gameObject))
 						CheckObjectIn(ref checkobj);
 				}
 			}
 			else if (catchobj != checkobj)
 			{
-				bool outret;
 				if (catchobj != null && oi != null)
 				{
-					outret = oi.OutClamp(gameObject, catchobj.gameObject);
-					if (outret)
+					if (oi.OutClamp(gameObject, catchobj.gameObject))
 						CheckObjOut();
 					else return;
 				}
 				oi = checkobj.transform.GetComponentsInParent<Component>().OfType<OrganClampInterface>().FirstOrDefault();
 				if (oi != null)
 				{
-					outret = oi.InClamp(gameObject, checkobj.gameObject);
-					if (outret)
+					if (oi.InClamp(gameObject, checkobj.gameObject))
 						CheckObjectIn(ref checkobj);
 				}
 			}
@@ -263,8 +256,7 @@ public class OrganClamp : BaseOrginItem, SwitchInterface
 		{
 			if (oi != null)
 			{
-				var outret = oi.OutClamp(gameObject, catchobj.gameObject);
-				if (outret)
+				if (oi.OutClamp(gameObject, catchobj.gameObject))
 					CheckObjOut();
 				else return;
 			}
@@ -478,8 +470,7 @@ public class OrganClamp : BaseOrginItem, SwitchInterface
 						var oi = catchobj.transform.GetComponentsInParent<Component>().OfType<OrganClampInterface>().FirstOrDefault();
 						if (oi != null)
 						{
-							var outret = oi.OutClamp(this.gameObject, catchobj.gameObject);
-							if (outret)
+							if (oi.OutClamp(this.gameObject, catchobj.gameObject))
 							{
 								catchobj = null;
 								lerp = 0;
@@ -512,8 +503,7 @@ public class OrganClamp : BaseOrginItem, SwitchInterface
 							var oi = catchobj.transform.GetComponentsInParent<Component>().OfType<OrganClampInterface>().FirstOrDefault();
 							if(oi != null)
 							{
-								var outret = oi.OutClamp(this.gameObject, catchobj.gameObject);
-								if (outret)
+								if (oi.OutClamp(this.gameObject, catchobj.gameObject))
 								{
 									catchobj = null;
 									lerp = 0;
@@ -723,8 +713,7 @@ public class OrganClamp : BaseOrginItem, SwitchInterface
 						var oi = catchobj.transform.GetComponentsInParent<Component>().OfType<OrganClampInterface>().FirstOrDefault();
 						if (oi != null)
 						{
-							var outret = oi.OutClamp(this.gameObject, catchobj.gameObject);
-							if (outret)
+							if (oi.OutClamp(this.gameObject, catchobj.gameObject))
 							{
 								catchobj = null;
 								lerp = 0;
@@ -757,8 +746,7 @@ public class OrganClamp : BaseOrginItem, SwitchInterface
 							var oi = catchobj.transform.GetComponentsInParent<Component>().OfType<OrganClampInterface>().FirstOrDefault();
 							if (oi != null)
 							{
-								var outret = oi.OutClamp(this.gameObject, catchobj.gameObject);
-								if (outret)
+								if (oi.OutClamp(this.gameObject, catchobj.gameObject))
 								{
 									catchobj = null;
 									lerp = 0;

@@ -374,10 +374,9 @@ public class SlingMenu : MonoBehaviour {
     {
         // Shows only the middle background at full alpha; the side layers stay transparent until a
         // drag fades them in.
-        Image _front = backimage[0];
         Color _nocolor = new Color(1, 1, 1, 0);
         backimage[2].color = _nocolor;
-        _front.color = _nocolor;
+        backimage[0].color = _nocolor;
         backimage[1].color = new Color(1, 1, 1, 1);
         SetBackImageSprite(middleindex);
     }

@@ -291,11 +291,9 @@ public class WoolControl : MonoBehaviour , ICheckMove , OrganClampInterface , Or
                         }
                         else
                         {
-                            float off_x = box_tran.position.x;
-
                             // A blocked neighbour snaps this block's x to the grid so it does not
                             // rest between cells.
-                            off_x = Mathf.RoundToInt(box_tran.position.x);
+                            float off_x = Mathf.RoundToInt(box_tran.position.x);
                             box_tran.position = new Vector3(off_x, box_tran.position.y, box_tran.position.z);
                             return false;
                         }
