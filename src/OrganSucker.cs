@@ -176,13 +176,13 @@ public class OrganSucker : BaseOrginItem , SwitchInterface
 	if(isopen) {
 	    for( int i = 0; i < 4; i++) {
 		if(dirs[i]) {
-		Vector3 diranchor = new Vector3(dircenter[i].x - 0.4f,
+		Vector3 leftup = new Vector3(dircenter[i].x - 0.4f,
 						dircenter[i].y + 0.4f);
-		Vector3 dirachor2 = new Vector3(dircenter[i].x + 0.4f, 
+		Vector3 rightdown = new Vector3(dircenter[i].x + 0.4f, 
 						dircenter[i].y - 0.4f);
 	
 		Collider2D hit = Physics2D 
-		    .OverlapArea(diranchor, dirachor2, mask);
+		    .OverlapArea(leftup, rightdown, mask);
 	
 		// Seeing the object already held does nothing, so each object is grabbed only once.
 		if(hit != null && hit.gameObject != suckobj[i]) {
@@ -262,15 +262,15 @@ public class OrganSucker : BaseOrginItem , SwitchInterface
 	    Gizmos.color = Color.blue;
 	    for(int i = 0; i < 4; i++) {
 		if(dirs[i]) {
-		    Vector3 diranchor = new Vector3(dircenter[i].x - 0.4f,
+		    Vector3 leftup = new Vector3(dircenter[i].x - 0.4f,
 						    dircenter[i].y + 0.4f);
-		    Vector3 dirachor2 = new Vector3(dircenter[i].x + 0.4f, 
+		    Vector3 rightdown = new Vector3(dircenter[i].x + 0.4f, 
 						    dircenter[i].y - 0.4f);
 		    
-		    Gizmos.DrawLine(diranchor, new Vector3(dirachor2.x, diranchor.y, 0));
-		    Gizmos.DrawLine(diranchor, new Vector3(diranchor.x, dirachor2.y, 0));
-		    Gizmos.DrawLine(new Vector3(dirachor2.x, diranchor.y, 0), dirachor2);
-		    Gizmos.DrawLine(new Vector3(diranchor.x, dirachor2.y, 0), dirachor2);
+		    Gizmos.DrawLine(leftup, new Vector3(rightdown.x, leftup.y, 0));
+		    Gizmos.DrawLine(leftup, new Vector3(leftup.x, rightdown.y, 0));
+		    Gizmos.DrawLine(new Vector3(rightdown.x, leftup.y, 0), rightdown);
+		    Gizmos.DrawLine(new Vector3(leftup.x, rightdown.y, 0), rightdown);
 		}
 	    }
 	}

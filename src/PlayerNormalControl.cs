@@ -809,21 +809,21 @@ public class PlayerNormalControl : MonoBehaviour,ICheckMove
         Vector2 point1 = new Vector2(checkobj.position.x + dir.x * 0.8f, checkobj.position.y + 0.45f);
         Vector2 point2 = new Vector2(checkobj.position.x + dir.x * 1.2f, checkobj.position.y - 0.45f);
         Debug.DrawLine(point1, point2, Color.red);
-        Collider2D CheckCollider03 = Physics2D.OverlapArea(point1, point2, 4864);
-        if (CheckCollider03 != null)//如果检测到物体
+        Collider2D CheckCollider = Physics2D.OverlapArea(point1, point2, 4864);
+        if (CheckCollider != null)//如果检测到物体
         {
             // -dir selects the collider edge that faces the mover. For example, moving right
             // selects the hit's left edge.
-            Vector2 posvec2 = GetWallColliderDirPoint(-dir, ref CheckCollider03);
+            Vector2 posvec2 = GetWallColliderDirPoint(-dir, ref CheckCollider);
             if (Mathf.Abs(posvec2.x - checkobj.position.x) <= 0.5f)
             {
-                if (CheckCollider03.CompareTag("Wall"))//检测到的物体是墙壁,无法移动
+                if (CheckCollider.CompareTag("Wall"))//检测到的物体是墙壁,无法移动
                 {
                     boxcollider = null;
                     boxicheckmove = null;
                     return false;
                 }
-                else if (CheckCollider03.CompareTag("Wool")&&!playerdata.woolisthrow)
+                else if (CheckCollider.CompareTag("Wool")&&!playerdata.woolisthrow)
                 {
                     boxcollider = null;
                     boxicheckmove = null;
@@ -833,10 +833,10 @@ public class PlayerNormalControl : MonoBehaviour,ICheckMove
                 {
                     // The pushable's ICheckMove is looked up once per distinct collider and
                     // cached, because GetComponentsInParent allocates on every call.
-                    if (boxcollider == null || boxcollider != CheckCollider03)
+                    if (boxcollider == null || boxcollider != CheckCollider)
                     {
-                        boxcollider = CheckCollider03;
-                        boxicheckmove = CheckCollider03.transform.GetComponentsInParent<Component>().OfType<ICheckMove>().FirstOrDefault();
+                        boxcollider = CheckCollider;
+                        boxicheckmove = CheckCollider.transform.GetComponentsInParent<Component>().OfType<ICheckMove>().FirstOrDefault();
                     }
                     if (boxicheckmove != null)
                     {
@@ -853,7 +853,7 @@ public class PlayerNormalControl : MonoBehaviour,ICheckMove
                         {
                             // When the box cannot move, the player is shifted so that checkobj
                             // ends one unit short of the box centre, and the move is refused.
-                            float poschange = player_tran.position.x - (checkobj.position.x - (CheckCollider03.transform.position.x - dir.x));
+                            float poschange = player_tran.position.x - (checkobj.position.x - (CheckCollider.transform.position.x - dir.x));
                             player_tran.position = new Vector3(poschange, player_tran.position.y, player_tran.position.z);
                             return false;
                         }
@@ -1381,9 +1381,9 @@ public class PlayerNormalControl : MonoBehaviour,ICheckMove
             movewool.localPosition = movepos[movepos.Count - 1];
             if (movewool != player_tran)
             {
-                for (int i2 = 0; i2 < playerinterface.event_removeonewool.Count; i2++)//指令删除毛线
+                for (int j = 0; j < playerinterface.event_removeonewool.Count; j++)//指令删除毛线
                 {
-                    playerinterface.event_removeonewool[i2]();
+                    playerinterface.event_removeonewool[j]();
                 }
                 yield return new WaitForSeconds(0.1f);
                 // wools may already be cleared by the coroutine that finished last, so the count
@@ -1411,9 +1411,9 @@ public class PlayerNormalControl : MonoBehaviour,ICheckMove
         if (index == lastindex)
         {
             yield return new WaitForSeconds(0.1f);
-            for (int i2 = 0; i2 < playerinterface.event_removeonewool.Count; i2++)//指令删除毛线
+            for (int j = 0; j < playerinterface.event_removeonewool.Count; j++)//指令删除毛线
             {
-                playerinterface.event_removeonewool[i2]();
+                playerinterface.event_removeonewool[j]();
             }
             // Setting woolisthrow together with the empty list makes every wool action return
             // early until new wool is created.
