@@ -56,12 +56,12 @@ public class OrganGoldWool : MonoBehaviour {
 		yield return new WaitForSeconds (0.5f);
 
 		float lerp = 0;
-		Vector3 organpos = GlodenFlyToUI.transform.position;
+		Vector3 orginpos = GlodenFlyToUI.transform.position;
 		while (lerp <= 1) {
 			lerp += 0.05f;
 			Vector3 topos = Camera.main.ScreenToWorldPoint (GameManager.goldwoolpos);
-			float x = Mathf.Lerp (organpos.x, topos.x, curve_x.Evaluate (lerp));
-			float y = Mathf.Lerp (organpos.y, topos.y, curve_y.Evaluate (lerp));
+			float x = Mathf.Lerp (orginpos.x, topos.x, curve_x.Evaluate (lerp));
+			float y = Mathf.Lerp (orginpos.y, topos.y, curve_y.Evaluate (lerp));
 			GlodenFlyToUI.transform.position = new Vector3 (x, y, GlodenFlyToUI.transform.position.z);
 			yield return null;
 		}

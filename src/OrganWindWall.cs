@@ -94,8 +94,8 @@ public class OrganWindWall : BaseOrginItem, SwitchInterface {
 			{
 				if(obj_parent[i]!=null)
 				{
-					bool isnoworgan=obj_parent[i].transform.root.GetComponents<Component>().OfType<OrganWindWallInterface>().FirstOrDefault().OutToWindWall(gameObject);
-					if(!isnoworgan)
+					bool success=obj_parent[i].transform.root.GetComponents<Component>().OfType<OrganWindWallInterface>().FirstOrDefault().OutToWindWall(gameObject);
+					if(!success)
 					{
 						return;
 					}
@@ -124,8 +124,8 @@ public class OrganWindWall : BaseOrginItem, SwitchInterface {
 				{
 					for(int i=0;i<colliders.Length;i++)
 					{
-						bool isnoworgan=colliders[i].transform.root.GetComponents<Component>().OfType<OrganWindWallInterface>().FirstOrDefault().InToWindWall(gameObject,colliders[i].gameObject,windvelocity);
-						if(isnoworgan)
+						bool success=colliders[i].transform.root.GetComponents<Component>().OfType<OrganWindWallInterface>().FirstOrDefault().InToWindWall(gameObject,colliders[i].gameObject,windvelocity);
+						if(success)
 						{
 							inwindobj.Add(colliders[i]);
 							obj_parent.Add(colliders[i].transform.root.gameObject);
@@ -142,25 +142,25 @@ public class OrganWindWall : BaseOrginItem, SwitchInterface {
 				{
 					// Pieces tracked last frame but no longer overlapping must be released before
 					// new ones are taken in.
-					List<Collider2D> listinter=inwindobj.Except(colliders).ToList();
-					if(listinter.Count>0)
+					List<Collider2D> listout=inwindobj.Except(colliders).ToList();
+					if(listout.Count>0)
 					{
-						for(int i=0;i<listinter.Count;i++)
+						for(int i=0;i<listout.Count;i++)
 						{
 							for(int j=0;j<inwindobj.Count;j++)
 							{
-								if(inwindobj[j]==listinter[i])
+								if(inwindobj[j]==listout[i])
 								{
 									// Here obj_parent[j] is used directly, without transform.root,
 									// unlike the other release calls; it was stored as a root
 									// object.
-									bool isnoworgan=obj_parent[j].GetComponents<Component>().OfType<OrganWindWallInterface>().FirstOrDefault().OutToWindWall(gameObject);
-									if(isnoworgan)
+									bool success=obj_parent[j].GetComponents<Component>().OfType<OrganWindWallInterface>().FirstOrDefault().OutToWindWall(gameObject);
+									if(success)
 									{
 										// Both lists shrink at j, so they keep matching index for
 										// index.
 										obj_parent.RemoveAt(j);
-										inwindobj.Remove(listinter[i]);
+										inwindobj.Remove(listout[i]);
 									}
 									else
 									{
@@ -171,18 +171,18 @@ public class OrganWindWall : BaseOrginItem, SwitchInterface {
 								}
 							}
 						}
-						listinter.Clear();
+						listout.Clear();
 					}
-					List<Collider2D> listexcpt=colliders.Except(inwindobj).ToList();
-					if(listexcpt.Count>0)
+					List<Collider2D> listin=colliders.Except(inwindobj).ToList();
+					if(listin.Count>0)
 					{
-						for(int i=0;i<listexcpt.Count;i++)
+						for(int i=0;i<listin.Count;i++)
 						{
-							bool isnoworgan=listexcpt[i].transform.root.GetComponents<Component>().OfType<OrganWindWallInterface>().FirstOrDefault().InToWindWall(gameObject,listexcpt[i].gameObject,windvelocity);
-							if(isnoworgan)
+							bool success=listin[i].transform.root.GetComponents<Component>().OfType<OrganWindWallInterface>().FirstOrDefault().InToWindWall(gameObject,listin[i].gameObject,windvelocity);
+							if(success)
 							{
-								inwindobj.Add(listexcpt[i]);
-								obj_parent.Add(listexcpt[i].transform.root.gameObject);
+								inwindobj.Add(listin[i]);
+								obj_parent.Add(listin[i].transform.root.gameObject);
 							}
 						}
 					}
@@ -198,8 +198,8 @@ public class OrganWindWall : BaseOrginItem, SwitchInterface {
 					{
 						if(obj_parent[i]!=null)
 						{
-							bool isnoworgan=obj_parent[i].transform.root.GetComponents<Component>().OfType<OrganWindWallInterface>().FirstOrDefault().OutToWindWall(gameObject);
-							if(!isnoworgan )
+							bool success=obj_parent[i].transform.root.GetComponents<Component>().OfType<OrganWindWallInterface>().FirstOrDefault().OutToWindWall(gameObject);
+							if(!success )
 							{
 								return;
 							}
@@ -219,8 +219,8 @@ public class OrganWindWall : BaseOrginItem, SwitchInterface {
 				{
 					if(obj_parent[i]!=null)
 					{
-						bool isnoworgan=obj_parent[i].transform.root.GetComponents<Component>().OfType<OrganWindWallInterface>().FirstOrDefault().OutToWindWall(gameObject);
-						if(!isnoworgan )
+						bool success=obj_parent[i].transform.root.GetComponents<Component>().OfType<OrganWindWallInterface>().FirstOrDefault().OutToWindWall(gameObject);
+						if(!success )
 						{
 							return;
 						}

@@ -6,7 +6,7 @@ public class PausePaperAnim : MonoBehaviour
     public SkinnedMeshRenderer paperrender;
     private Animator anim;
     private Transform paper_tran;
-    private Vector3 organpos;
+    private Vector3 orginpos;
     void Awake()
     {
         // These are static delegates, so a later instance overwrites them and the handlers point
@@ -18,7 +18,7 @@ public class PausePaperAnim : MonoBehaviour
         anim = GetComponent<Animator>();
         paper_tran = transform;
         // The starting local position is kept so the close animation can return to it.
-        organpos = paper_tran.localPosition;
+        orginpos = paper_tran.localPosition;
     }
     void StopGameEvent()
     {
@@ -49,7 +49,7 @@ public class PausePaperAnim : MonoBehaviour
             {
                 anim.SetTrigger("ToOpen");
             }
-            paper_tran.localPosition = Vector3.Lerp(organpos, new Vector3(0, 0, paper_tran.localPosition.z), lerp);
+            paper_tran.localPosition = Vector3.Lerp(orginpos, new Vector3(0, 0, paper_tran.localPosition.z), lerp);
             yield return null;
         }
 
@@ -57,14 +57,14 @@ public class PausePaperAnim : MonoBehaviour
     }
     IEnumerator PaperAnimClose()
     {
-        // The delay runs before the close trigger and the move back to organpos.
+        // The delay runs before the close trigger and the move back to orginpos.
         yield return new WaitForSeconds(0.35f);
         anim.SetTrigger("ToClose");
         float lerp = 0f;
         while (lerp <= 1)
         {
             lerp += 0.05f;
-            paper_tran.localPosition = Vector3.Lerp(new Vector3(0, 0, paper_tran.localPosition.z), organpos, lerp);
+            paper_tran.localPosition = Vector3.Lerp(new Vector3(0, 0, paper_tran.localPosition.z), orginpos, lerp);
             yield return null;
         }
     }

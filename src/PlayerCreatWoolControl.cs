@@ -261,12 +261,12 @@ public class PlayerCreatWoolControl : MonoBehaviour
                 else
                 {
                     //箱子接口
-                    var pos = hitwall.transform.GetComponentsInParent<Component>().OfType<ICheckMove>().FirstOrDefault();
-                    if (pos != null)
+                    var icheckmove = hitwall.transform.GetComponentsInParent<Component>().OfType<ICheckMove>().FirstOrDefault();
+                    if (icheckmove != null)
                     {
-                        if (pos.CheckCanMove(dir, gameObject.GetInstanceID()))
+                        if (icheckmove.CheckCanMove(dir, gameObject.GetInstanceID()))
                         {
-                            pos.Move(dir, 5 * Time.deltaTime);
+                            icheckmove.Move(dir, 5 * Time.deltaTime);
                             return true;
                         }
                         else
@@ -347,24 +347,24 @@ public class PlayerCreatWoolControl : MonoBehaviour
         if (Mathf.Abs(player_tran.position.x-Mathf.RoundToInt(player_tran.position.x))<0.25f)
         {
             // The sign of the snap offset, which gives the side to probe.
-            float ydir = Mathf.Sign(Mathf.RoundToInt(player_tran.position.x) - player_tran.position.x);
+            float xdir = Mathf.Sign(Mathf.RoundToInt(player_tran.position.x) - player_tran.position.x);
             for (int i = 0; i < wools.Count; i++)
             {
                 Transform checkobj =wools[i].woolobj.transform;
-                Vector2 woolcenterup = new Vector2(checkobj.position.x + ydir * 0.8f, checkobj.position.y - 0.4f);
-                Vector2 woolcenterdown = new Vector2(checkobj.position.x + ydir * 1.4f, checkobj.position.y + 0.4f);
+                Vector2 woolcenterup = new Vector2(checkobj.position.x + xdir * 0.8f, checkobj.position.y - 0.4f);
+                Vector2 woolcenterdown = new Vector2(checkobj.position.x + xdir * 1.4f, checkobj.position.y + 0.4f);
                 Collider2D woolhitwall = Physics2D.OverlapArea(woolcenterup, woolcenterdown, 1 << 12);
                 if (woolhitwall!=null)
                 {
-                    Vector2 point = GetWallColliderDirPoint(new Vector2( -ydir,0), ref woolhitwall);
+                    Vector2 point = GetWallColliderDirPoint(new Vector2( -xdir,0), ref woolhitwall);
                     if (Mathf.Abs(point.x - checkobj.position.x) < 0.5f)
                     {
-                        var pos = woolhitwall.GetComponentsInParent<Component>().OfType<ICheckMove>().FirstOrDefault();
-                        if (pos != null)
+                        var icheckmove = woolhitwall.GetComponentsInParent<Component>().OfType<ICheckMove>().FirstOrDefault();
+                        if (icheckmove != null)
                         {
-                            if (pos.CheckCanMove(new Vector3(Mathf.RoundToInt(player_tran.position.x) - player_tran.position.x, 0, 0), gameObject.GetInstanceID()))
+                            if (icheckmove.CheckCanMove(new Vector3(Mathf.RoundToInt(player_tran.position.x) - player_tran.position.x, 0, 0), gameObject.GetInstanceID()))
                             {
-                                pos.Move(new Vector3(Mathf.RoundToInt(player_tran.position.x) - player_tran.position.x, 0, 0), 1);
+                                icheckmove.Move(new Vector3(Mathf.RoundToInt(player_tran.position.x) - player_tran.position.x, 0, 0), 1);
                             }
                         }
                         else
@@ -378,20 +378,20 @@ public class PlayerCreatWoolControl : MonoBehaviour
                     continue;
                 }
             }
-            Vector2 centerup = new Vector2(player_tran.position.x + ydir * 0.8f, player_tran.position.y - 0.4f);
-            Vector2 centerdown = new Vector2(player_tran.position.x + ydir * 1.4f, player_tran.position.y + 0.4f);
+            Vector2 centerup = new Vector2(player_tran.position.x + xdir * 0.8f, player_tran.position.y - 0.4f);
+            Vector2 centerdown = new Vector2(player_tran.position.x + xdir * 1.4f, player_tran.position.y + 0.4f);
             Collider2D hitwall = Physics2D.OverlapArea(centerup, centerdown, 1 << 12);
             if (hitwall != null)
             {
-                Vector2 point = GetWallColliderDirPoint(new Vector2(-ydir, 0), ref hitwall);
+                Vector2 point = GetWallColliderDirPoint(new Vector2(-xdir, 0), ref hitwall);
                 if (Mathf.Abs(point.x - player_tran.position.x) < 0.5f)
                 {
-                    var pos = hitwall.GetComponentsInParent<Component>().OfType<ICheckMove>().FirstOrDefault();
-                    if (pos != null)
+                    var icheckmove = hitwall.GetComponentsInParent<Component>().OfType<ICheckMove>().FirstOrDefault();
+                    if (icheckmove != null)
                     {
-                        if (pos.CheckCanMove(new Vector3(Mathf.RoundToInt(player_tran.position.x) - player_tran.position.x, 0, 0), gameObject.GetInstanceID()))
+                        if (icheckmove.CheckCanMove(new Vector3(Mathf.RoundToInt(player_tran.position.x) - player_tran.position.x, 0, 0), gameObject.GetInstanceID()))
                         {
-                            pos.Move(new Vector3(Mathf.RoundToInt(player_tran.position.x) - player_tran.position.x, 0, 0), 1);
+                            icheckmove.Move(new Vector3(Mathf.RoundToInt(player_tran.position.x) - player_tran.position.x, 0, 0), 1);
                         }
                     }
                     else

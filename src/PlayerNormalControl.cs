@@ -1200,7 +1200,7 @@ public class PlayerNormalControl : MonoBehaviour,ICheckMove
         // mover's coroutine runs the final cleanup, so it must be the one that finishes last.
         int maxcount = 0;
         int lastwoolindex = 0;//路线最长的那一段
-        int lastindex = 0;
+        int pathcount = 0;
 
         for (int i = 0; i < playerinterface.event_movetowool.Count; i++)//进入移动到毛线状态
         {
@@ -1232,9 +1232,8 @@ public class PlayerNormalControl : MonoBehaviour,ICheckMove
             {
                 if (i != index)//制作所有从毛线到index点的路径
                 {
-                    // lastindex starts at 1 and counts one more per intermediate block. It
-                    // measures path length only, not a wool index.
-                    lastindex = 1;//移动总数从点到点的中数
+                    // pathcount starts at 1 and counts one more per intermediate block.
+                    pathcount = 1;//移动总数从点到点的中数
                     // dirint steps from i toward index. For example, i = 4 and index = 1 give
                     // dirint = -1, so the path is wools[3], wools[2], then the gather point.
                     int dirint = (int)Mathf.Sign(i - index) * -1;
@@ -1242,7 +1241,7 @@ public class PlayerNormalControl : MonoBehaviour,ICheckMove
                     for (int j = i + dirint; j != index; j += dirint)
                     {
                         temppos.Add(wools[j].woolobj.transform.localPosition);
-                        lastindex++;
+                        pathcount++;
                     }
                     temppos.Add(startposvec3);
                     woolpath.Add(temppos);
@@ -1256,7 +1255,7 @@ public class PlayerNormalControl : MonoBehaviour,ICheckMove
             }
             else
             {
-                lastindex = 0;//移动总数从点到点的中数
+                pathcount = 0;//移动总数从点到点的中数
                 int dirint = -1;
                 List<Vector3> temppos = new List<Vector3>();
                 if(i != 0)
@@ -1266,15 +1265,15 @@ public class PlayerNormalControl : MonoBehaviour,ICheckMove
                     for (int j = i + dirint; j >= 0; j--)
                     {
                         temppos.Add(wools[j].woolobj.transform.localPosition);
-                        lastindex++;
+                        pathcount++;
                     }
                 }
                 temppos.Add(startposvec3);
                 woolpath.Add(temppos);
             }
-            if (lastindex > maxcount)
+            if (pathcount > maxcount)
             {
-                maxcount = lastindex;
+                maxcount = pathcount;
                 lastwoolindex = i;
             }
         }
@@ -1284,7 +1283,7 @@ public class PlayerNormalControl : MonoBehaviour,ICheckMove
 
         if (index != -2)//毛线不是最后一根点
         {
-            lastindex = 1;
+            pathcount = 1;
             List<Vector3> temppos = new List<Vector3>();
             // The player walks through wools[0] up to wools[index] inclusive, so it follows the
             // chain out to the gather block. If this path is the longest, lastwoolindex is set to
@@ -1292,12 +1291,12 @@ public class PlayerNormalControl : MonoBehaviour,ICheckMove
             for (int i = 0; i <= index; i++)
             {
                 temppos.Add(wools[i].woolobj.transform.localPosition);
-                lastindex++;
+                pathcount++;
             }
             woolpath.Add(temppos);
-            if (lastindex > maxcount)
+            if (pathcount > maxcount)
             {
-                maxcount = lastindex;
+                maxcount = pathcount;
                 lastwoolindex = -1;
             }
         }

@@ -494,16 +494,16 @@ public class SlingMenu : MonoBehaviour {
     /// <param name="data"></param>
     public void SetDataNum(Image[] images, int data, int max)
     {
-        int dataLen = Mathf.Clamp(data, 0, max);
+        int datanum = Mathf.Clamp(data, 0, max);
         int _temp = 1;
         for (int i = 0; i < images.Length; i++)
         {
             // Digits are right-aligned: leading slots are hidden, and the last slots are filled
             // from the end backwards with the ones, tens and so on.
-            if (i >= (images.Length - dataLen.ToString().Length))
+            if (i >= (images.Length - datanum.ToString().Length))
             {
                 images[i].enabled = true;
-                images[i].sprite = datanum_sprite[(int)(dataLen % (Mathf.Pow(10.0f, _temp)) / Mathf.Pow(10.0f, _temp - 1))];
+                images[i].sprite = datanum_sprite[(int)(datanum % (Mathf.Pow(10.0f, _temp)) / Mathf.Pow(10.0f, _temp - 1))];
                 _temp++;
             }
             else
@@ -539,17 +539,17 @@ public class SlingMenu : MonoBehaviour {
     {
         float _width = 66;
         List<Image> _mag = new List<Image>();
-        int dataLen = Mathf.Clamp(data, 0, max);
+        int datanum = Mathf.Clamp(data, 0, max);
         // _index is the number of digits minus one; 250 gives 2, so slots 0 to 2 hold digits and
         // slot 3 holds sprite 10.
-        int _index = dataLen.ToString().Length-1;
+        int _index = datanum.ToString().Length-1;
         for (int i = 0; i < images.Length; i++)
         {
             if (i <= _index)
             {
                 images[i].enabled = true;
                 // Slot i shows the digit for 10 to the i, so slot 0 is the ones digit.
-                images[i].sprite = buynum_sprite[(int)(dataLen % Mathf.Pow(10.0f, i + 1) / Mathf.Pow(10.0f, i))];
+                images[i].sprite = buynum_sprite[(int)(datanum % Mathf.Pow(10.0f, i + 1) / Mathf.Pow(10.0f, i))];
                 _width += 65.0f;
                 _mag.Add(images[i]);
             }
@@ -587,14 +587,14 @@ public class SlingMenu : MonoBehaviour {
     {
         float _width = 87f;
         List<Image> _mag = new List<Image>();
-        int dataLen = Mathf.Clamp(data, 0, max);
-        int _index = dataLen.ToString().Length - 1;
+        int datanum = Mathf.Clamp(data, 0, max);
+        int _index = datanum.ToString().Length - 1;
         for (int i = 0; i < images.Length; i++)
         {
             if (i <= _index)
             {
                 images[i].enabled = true;
-                images[i].sprite = buynum_sprite[(int)(dataLen % Mathf.Pow(10.0f, (i + 1)) / Mathf.Pow(10.0f, i))];
+                images[i].sprite = buynum_sprite[(int)(datanum % Mathf.Pow(10.0f, (i + 1)) / Mathf.Pow(10.0f, i))];
                 _width += 65.0f;
                 _mag.Add(images[i]);
             }

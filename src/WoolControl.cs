@@ -215,9 +215,9 @@ public class WoolControl : MonoBehaviour , ICheckMove , OrganClampInterface , Or
     /// </summary>
     private bool OneCheckPlayerInUp(Transform checkobj)
     {
-        Vector2 dir0 = new Vector2(checkobj.position.x - 0.43f, checkobj.position.y + 0.7f);
-        Vector2 dir1 = new Vector2(checkobj.position.x + 0.43f, checkobj.position.y + 1.2f);
-        Collider2D hitobj = Physics2D.OverlapArea(dir0, dir1, 1 << 10);
+        Vector2 pos1 = new Vector2(checkobj.position.x - 0.43f, checkobj.position.y + 0.7f);
+        Vector2 pos2 = new Vector2(checkobj.position.x + 0.43f, checkobj.position.y + 1.2f);
+        Collider2D hitobj = Physics2D.OverlapArea(pos1, pos2, 1 << 10);
         if (hitobj != null)
         {
             return false;
@@ -228,11 +228,11 @@ public class WoolControl : MonoBehaviour , ICheckMove , OrganClampInterface , Or
     private bool OneCheckCanMove(Transform checkobj, Vector3 dir ,int pushobjid )
     {
         // Side probe from 0.8 to 1.2 cells out in dir, ±0.45 tall.
-        Vector2 dir0 = new Vector2(checkobj.position.x + dir.x * 0.8f, checkobj.position.y + 0.45f);
-        Vector2 dir1 = new Vector2(checkobj.position.x + dir.x * 1.2f, checkobj.position.y - 0.45f);
-        Debug.DrawLine(dir0, dir1, Color.blue);
+        Vector2 pos1 = new Vector2(checkobj.position.x + dir.x * 0.8f, checkobj.position.y + 0.45f);
+        Vector2 pos2 = new Vector2(checkobj.position.x + dir.x * 1.2f, checkobj.position.y - 0.45f);
+        Debug.DrawLine(pos1, pos2, Color.blue);
 
-        Collider2D hitobj = Physics2D.OverlapArea(dir0, dir1, 1 << 8 | 1 << 10 | 1 << 12);
+        Collider2D hitobj = Physics2D.OverlapArea(pos1, pos2, 1 << 8 | 1 << 10 | 1 << 12);
         if (hitobj != null)
         {
             Vector2 hitpoint = GetWallColliderDirPoint(-dir, hitobj);
@@ -320,9 +320,9 @@ public class WoolControl : MonoBehaviour , ICheckMove , OrganClampInterface , Or
 	/// </summary>
 	private Vector2 GetWallColliderDirPoint(Vector2 dir, Collider2D wallcollider)
     {
-        Vector2 center = wallcollider.bounds.size * 0.5f;
+        Vector2 size = wallcollider.bounds.size * 0.5f;
 		Vector2 wallpoint = new Vector2(wallcollider.transform.position.x , wallcollider.transform.position.y);
-        Vector2 hitpoint = wallpoint + new Vector2(center.x * dir.x, center.y * dir.y);
+        Vector2 hitpoint = wallpoint + new Vector2(size.x * dir.x, size.y * dir.y);
 
         return hitpoint;
     }
@@ -347,12 +347,12 @@ public class WoolControl : MonoBehaviour , ICheckMove , OrganClampInterface , Or
     {
         // Probe from 0.6 to 0.7 beyond the cell in dir.y, width ±0.42, so only a thin slice right
         // next to the cell.
-        Vector3 dir0 = new Vector2(checkobj.position.x - 0.42f, checkobj.position.y + dir.y * 0.6f);
-        Vector3 dir1 = new Vector2(checkobj.position.x + 0.42f, checkobj.position.y + dir.y * 0.7f);
+        Vector3 pos1 = new Vector2(checkobj.position.x - 0.42f, checkobj.position.y + dir.y * 0.6f);
+        Vector3 pos2 = new Vector2(checkobj.position.x + 0.42f, checkobj.position.y + dir.y * 0.7f);
 
-        Debug.DrawLine(dir0, dir1, Color.red);
+        Debug.DrawLine(pos1, pos2, Color.red);
 
-        Collider2D[] hitobjs = Physics2D.OverlapAreaAll(dir0, dir1, 1 << 8 | 1 << 10 | 1 << 12);
+        Collider2D[] hitobjs = Physics2D.OverlapAreaAll(pos1, pos2, 1 << 8 | 1 << 10 | 1 << 12);
         if (hitobjs != null)
         {
             for (int i = 0; i < hitobjs.Length; i++)
@@ -411,8 +411,8 @@ public class WoolControl : MonoBehaviour , ICheckMove , OrganClampInterface , Or
         if (dir == Vector3.zero)
             return;
 
-        Vector3 dir0 = Vector3.zero;
-        Vector3 dir1 = Vector3.zero;
+        Vector3 pos1 = Vector3.zero;
+        Vector3 pos2 = Vector3.zero;
 
         for (int i = 0; i < allobj.Count; i++)
         {
@@ -421,18 +421,18 @@ public class WoolControl : MonoBehaviour , ICheckMove , OrganClampInterface , Or
 			{
 	            if (dir.x == 0)
 	            {
-	                dir0 = new Vector2(allobj[i].transform.position.x - 0.4f, allobj[i].transform.position.y + dir.y * 0.4f);
-	                dir1 = new Vector2(allobj[i].transform.position.x + 0.4f, allobj[i].transform.position.y + dir.y * 0.48f);
+	                pos1 = new Vector2(allobj[i].transform.position.x - 0.4f, allobj[i].transform.position.y + dir.y * 0.4f);
+	                pos2 = new Vector2(allobj[i].transform.position.x + 0.4f, allobj[i].transform.position.y + dir.y * 0.48f);
 	            }
 	            else if (dir.y == 0)
 	            {
-	                dir0 = new Vector2(allobj[i].transform.position.x + dir.x * 0.48f, allobj[i].transform.position.y + 0.4f);
-	                dir1 = new Vector2(allobj[i].transform.position.x + dir.x * 0.4f, allobj[i].transform.position.y - 0.4f);
+	                pos1 = new Vector2(allobj[i].transform.position.x + dir.x * 0.48f, allobj[i].transform.position.y + 0.4f);
+	                pos2 = new Vector2(allobj[i].transform.position.x + dir.x * 0.4f, allobj[i].transform.position.y - 0.4f);
 	            }
 
-	            Debug.DrawLine(dir0, dir1, Color.red);
+	            Debug.DrawLine(pos1, pos2, Color.red);
 
-	            Collider2D hitcollider = Physics2D.OverlapArea(dir0, dir1, 1 << 8);
+	            Collider2D hitcollider = Physics2D.OverlapArea(pos1, pos2, 1 << 8);
 
 	            if (hitcollider != null)
 	            {
