@@ -268,17 +268,17 @@ public class OpenGameUI : MonoBehaviour
     {
         // The slots run right to left (slot 0 rightmost) and the low slots are hidden. With 4 slots
         // and a value of 37, slots 0 and 1 are hidden, slot 2 shows 7 and slot 3 shows 3.
-        int _d = Mathf.Clamp(data, 0, max); int _i = 1;
+        int datanum = Mathf.Clamp(data, 0, max); int digitnumber = 1;
         for (int i = 0; i < images.Length; i++)
         {
-            if (i >= images.Length - _d.ToString().Length)
+            if (i >= images.Length - datanum.ToString().Length)
             {
                 images[i].enabled = true;
-                // _i counts digits from the right as i rises. With 37 the first shown slot gets
-                // 37 % 10 / 1 = 7, the ones digit, on the right of the tens. The value is clamped
+                // digitnumber counts digits from the right as i rises. With 37 the first shown slot
+                // gets 37 % 10 / 1 = 7, the ones digit, on the right of the tens. The value is clamped
                 // to max, so a number with more digits than there are slots goes out of range low.
-                images[i].sprite = num[(int)(_d % Mathf.Pow(10, _i) / Mathf.Pow(10, _i - 1))];
-                _i++;
+                images[i].sprite = num[(int)(datanum % Mathf.Pow(10, digitnumber) / Mathf.Pow(10, digitnumber - 1))];
+                digitnumber++;
             }
             else
             {

@@ -495,7 +495,7 @@ public class SlingMenu : MonoBehaviour {
     public void SetDataNum(Image[] images, int data, int max)
     {
         int datanum = Mathf.Clamp(data, 0, max);
-        int _temp = 1;
+        int digitnumber = 1;
         for (int i = 0; i < images.Length; i++)
         {
             // Digits are right-aligned: leading slots are hidden, and the last slots are filled
@@ -503,8 +503,8 @@ public class SlingMenu : MonoBehaviour {
             if (i >= (images.Length - datanum.ToString().Length))
             {
                 images[i].enabled = true;
-                images[i].sprite = datanum_sprite[(int)(datanum % (Mathf.Pow(10.0f, _temp)) / Mathf.Pow(10.0f, _temp - 1))];
-                _temp++;
+                images[i].sprite = datanum_sprite[(int)(datanum % (Mathf.Pow(10.0f, digitnumber)) / Mathf.Pow(10.0f, digitnumber - 1))];
+                digitnumber++;
             }
             else
             {
@@ -538,7 +538,7 @@ public class SlingMenu : MonoBehaviour {
     private void SetBuyCoin(Image[] images, int data, int max)
     {
         float _width = 66;
-        List<Image> _mag = new List<Image>();
+        List<Image> _glyphs = new List<Image>();
         int datanum = Mathf.Clamp(data, 0, max);
         // _index is the number of digits minus one; 250 gives 2, so slots 0 to 2 hold digits and
         // slot 3 holds sprite 10.
@@ -551,14 +551,14 @@ public class SlingMenu : MonoBehaviour {
                 // Slot i shows the digit for 10 to the i, so slot 0 is the ones digit.
                 images[i].sprite = buynum_sprite[(int)(datanum % Mathf.Pow(10.0f, i + 1) / Mathf.Pow(10.0f, i))];
                 _width += 65.0f;
-                _mag.Add(images[i]);
+                _glyphs.Add(images[i]);
             }
             else if(i == _index + 1)
             {
                 images[i].enabled = true;
                 images[i].sprite = buynum_sprite[10];
                 _width += 65.0f;
-                _mag.Add(images[i]);
+                _glyphs.Add(images[i]);
             }
             else
             {
@@ -570,13 +570,13 @@ public class SlingMenu : MonoBehaviour {
         float _halfwidth = _width * 0.5f;
 
         buycoinicon.rectTransform.anchoredPosition = new Vector2(-(_halfwidth - 33), 3.5f);
-        int _temp = 0;
+        int _placed = 0;
         // Glyphs are placed from the last filled slot down, so the highest digit sits nearest the
         // icon.
-        for (int j = _mag.Count - 1; j >= 0; j--)
+        for (int j = _glyphs.Count - 1; j >= 0; j--)
         {
-            _mag[j].rectTransform.anchoredPosition = new Vector2(-(_halfwidth - (103.5f + _temp * 65.0f)), 3.5f);
-            _temp++;
+            _glyphs[j].rectTransform.anchoredPosition = new Vector2(-(_halfwidth - (103.5f + _placed * 65.0f)), 3.5f);
+            _placed++;
         }
     }
 
@@ -586,7 +586,7 @@ public class SlingMenu : MonoBehaviour {
     private void SetBuyStar(Image[] images, int data, int max)
     {
         float _width = 87f;
-        List<Image> _mag = new List<Image>();
+        List<Image> _glyphs = new List<Image>();
         int datanum = Mathf.Clamp(data, 0, max);
         int _index = datanum.ToString().Length - 1;
         for (int i = 0; i < images.Length; i++)
@@ -596,7 +596,7 @@ public class SlingMenu : MonoBehaviour {
                 images[i].enabled = true;
                 images[i].sprite = buynum_sprite[(int)(datanum % Mathf.Pow(10.0f, (i + 1)) / Mathf.Pow(10.0f, i))];
                 _width += 65.0f;
-                _mag.Add(images[i]);
+                _glyphs.Add(images[i]);
             }
             else
             {
@@ -607,11 +607,11 @@ public class SlingMenu : MonoBehaviour {
         float _halfwidth = _width * 0.5f;
 
         buystaricon.rectTransform.anchoredPosition = new Vector2(-(_halfwidth - 43.5f), 0);
-        int _temp = 0;
-        for (int j = _mag.Count - 1; j >= 0; j--)
+        int _placed = 0;
+        for (int j = _glyphs.Count - 1; j >= 0; j--)
         {
-            _mag[j].rectTransform.anchoredPosition = new Vector2(-(_halfwidth - (124.5f + _temp * 65.0f)), 0);
-            _temp++;
+            _glyphs[j].rectTransform.anchoredPosition = new Vector2(-(_halfwidth - (124.5f + _placed * 65.0f)), 0);
+            _placed++;
         }
     }
 
