@@ -107,7 +107,7 @@ public class OrganGhostSleep : MonoBehaviour
 	}
 
 	//渐显
-	IEnumerator ToAccord()
+	IEnumerator ToAppear()
 	{
 		float lerp = 0;
 		while (lerp <= 1) {
@@ -123,7 +123,7 @@ public class OrganGhostSleep : MonoBehaviour
 	{
 		yield return new WaitForSeconds (UnityEngine.Random.Range (1, 5));
 		Born ();
-		StartCoroutine(ToAccord());
+		StartCoroutine(ToAppear());
 		isborn = true;
 		yield return null;
 	}
