@@ -513,14 +513,14 @@ public class PlayerCreatWoolControl : MonoBehaviour
             {              
                 checkwall = new Vector2(wools[i].woolobj.transform.position.x, wools[i].woolobj.transform.position.y) - dir;
                 hitwall = CheckWall(ref checkwall, ref maskcheckall);
-                if (hitwall != null && hitwall!=null )
+                if (hitwall != null)
                 {
                     return false;
                 }
             }
             checkwall = new Vector2(player_tran.position.x, player_tran.position.y) - dir;
             hitwall = CheckWall(ref checkwall, ref maskcheckall);
-            if (hitwall != null && hitwall != null && hitwall != null)
+            if (hitwall != null)
             {
                 return false;
             }
