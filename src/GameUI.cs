@@ -46,7 +46,7 @@ public class GameUI : MonoBehaviour
         GameManager.event_win.Add(GameToWinEvent);
         GameManager.event_lvgetcoin = SetGetCoin;
         GameManager.goldwoolpos = new Vector2((goldwool.anchoredPosition.x + 79f) / 1920f * Screen.width, Screen.height - (goldwool.anchoredPosition.y - 79) / 1080f * -Screen.height);
-        GameManager.HelpUIUpdate = this.UpDateHelpDate;
+        GameManager.HelpUIUpdate = this.UpDateHelpData;
         goldwoolanim = goldwool.GetComponent<Animator>();
     }
 
@@ -649,7 +649,7 @@ public class GameUI : MonoBehaviour
     }
 
 
-    void UpDateHelpDate(int buynum, int canbuy, int showshop, Action callback)
+    void UpDateHelpData(int buynum, int canbuy, int showshop, Action callback)
     {
         tipsshowshop = showshop == 1 ? true : false;
 
