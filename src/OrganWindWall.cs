@@ -87,14 +87,15 @@ public class OrganWindWall : BaseOrginItem, SwitchInterface {
 	void ResetWindWall ()
 	{
 		// Releases every tracked piece; if any one refuses OutToWindWall, the lists are kept so
-		// the release is retried later.
+		// the release is retried later. A piece the pool took back has no interface left and counts
+		// as released.
 		if(obj_parent.Count>0)
 		{
 			for(int i=0;i<obj_parent.Count;i++)
 			{
 				if(obj_parent[i]!=null)
 				{
-					bool success=obj_parent[i].transform.root.GetComponents<Component>().OfType<OrganWindWallInterface>().FirstOrDefault().OutToWindWall(gameObject);
+					bool success=obj_parent[i].transform.root.GetComponents<Component>().OfType<OrganWindWallInterface>().FirstOrDefault()?.OutToWindWall(gameObject)??true;
 					if(!success)
 					{
 						return;
@@ -154,7 +155,7 @@ public class OrganWindWall : BaseOrginItem, SwitchInterface {
 									// Here obj_parent[j] is used directly, without transform.root,
 									// unlike the other release calls; it was stored as a root
 									// object.
-									bool success=obj_parent[j].GetComponents<Component>().OfType<OrganWindWallInterface>().FirstOrDefault().OutToWindWall(gameObject);
+									bool success=obj_parent[j].GetComponents<Component>().OfType<OrganWindWallInterface>().FirstOrDefault()?.OutToWindWall(gameObject)??true;
 									if(success)
 									{
 										// Both lists shrink at j, so they keep matching index for
@@ -198,7 +199,7 @@ public class OrganWindWall : BaseOrginItem, SwitchInterface {
 					{
 						if(obj_parent[i]!=null)
 						{
-							bool success=obj_parent[i].transform.root.GetComponents<Component>().OfType<OrganWindWallInterface>().FirstOrDefault().OutToWindWall(gameObject);
+							bool success=obj_parent[i].transform.root.GetComponents<Component>().OfType<OrganWindWallInterface>().FirstOrDefault()?.OutToWindWall(gameObject)??true;
 							if(!success )
 							{
 								return;
@@ -219,7 +220,7 @@ public class OrganWindWall : BaseOrginItem, SwitchInterface {
 				{
 					if(obj_parent[i]!=null)
 					{
-						bool success=obj_parent[i].transform.root.GetComponents<Component>().OfType<OrganWindWallInterface>().FirstOrDefault().OutToWindWall(gameObject);
+						bool success=obj_parent[i].transform.root.GetComponents<Component>().OfType<OrganWindWallInterface>().FirstOrDefault()?.OutToWindWall(gameObject)??true;
 						if(!success )
 						{
 							return;

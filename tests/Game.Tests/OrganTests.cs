@@ -228,6 +228,20 @@ public class OrganTests : InLevel
     }
 
     [Fact]
+    public void WoolThePoolTookBackWhileInTheWindCountsAsOutAndTheWindLiftsAgain()
+    {
+        Load("level01-3");
+        Walk("right", 100);
+        Spin(true, "right", "right");
+        Click("down");
+        Engine.Step(20);
+        Spin(true, "left");
+        Engine.Step(30);
+        Walk("right", 90);
+        Assert.True(At.y > 2);
+    }
+
+    [Fact]
     public void WoolThatLeftTheWindWhileTheSuckerHeldThePlayerIsLiftedAgainOnReturn()
     {
         Load("level01-3");
